@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class NoGoodBadNewsBox : MonoBehaviour {
+
+	public void DeleteBox(){
+		Destroy(gameObject);
+	}
+}
