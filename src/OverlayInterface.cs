@@ -275,7 +275,7 @@ public class OverlayInterface : MonoBehaviour {
 
 		Debug.Log("SetAspectRatio: " + aspect.ToVector2());
 
-		tuner.SetAspectRatio(aspect);
+		tuner.SetAspectRatio(aspect, true);
 		if(aspect.x == 0 && aspect.y == 0){
 			ShowMessage("Free Aspect");
 		}else{

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.IO;
 using System.Security.Cryptography;
-using UnityEngine.Networking;
 using Newtonsoft.Json;
 
 public class Channels : MonoBehaviour
@@ -54,7 +53,6 @@ public class Channels : MonoBehaviour
         LoadStaticFallback();
 
         var currentlyPlayingPath = PPrefs.GetString("CurrentChannelPath", null);
-        channelNames.Remove(currentlyPlayingPath);
 
         SortChannels();
     }

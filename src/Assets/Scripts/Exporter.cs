@@ -60,7 +60,6 @@ public class Exporter : MonoBehaviour
             Debug.Log("foldername: " + foldername);
             if (folder.EndsWith(foldername)) // chosen root folder ends with channelname folder
                 foldername = "";
-            else
             if (!folder.EndsWith("/"))
                 folder += "/";
 

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using UnityEngine.UI.Extensions;
-using UnityEngine.Video;
 
 public class GraphicsSettingsEditor : MonoBehaviour
 {

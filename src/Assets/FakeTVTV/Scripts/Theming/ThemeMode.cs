@@ -1,0 +1,7 @@
+public enum ThemeMode
+{
+    Image,
+    Button,
+    Toggle,
+    Text
+}

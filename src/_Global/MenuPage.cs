@@ -1,0 +1,12 @@
+public enum MenuPage
+{
+    NONE,
+    OVERLAY,
+    CONTROLS,
+    PLAYLIST,
+    NUMBERS,
+    PREFERENCES,
+    CHEATS,
+    MAIN,
+    GUIDE
+}

@@ -1,0 +1,6 @@
+public enum LengthMetricType
+{
+    Total,
+    Elapsed,
+    Remaining
+}

@@ -1,0 +1,8 @@
+// Stand-in for Unity's UnityEngine.UI.Toggle.
+namespace UnityEngine.UI
+{
+	public class Toggle : Selectable
+	{
+		public bool isOn;
+	}
+}
