@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+// The scene, the working folder and the engine's state are one per process: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts FakeTV as the player does, in a new working folder holding a copy of the shipped Settings/
+// and a root folder with two videos (a.mkv: 2023 ms, 2 audio tracks, 1 subtitle track; b.mp4: 1000 ms).
+// Add channels, then Start(); commands go through the player (Run), as a user types them.
+public sealed class TV : IDisposable
+{
+    public static readonly string Repo = FindRepo();
+    public readonly string Folder = Path.Combine(Path.GetTempPath(), "faketv-" + Guid.NewGuid().ToString("N"));
+    public string Root => Folder + "/root/";
+    public string Settings => Folder + "/Settings/";
+    public readonly List<string> Log = new List<string>();
+    readonly string oldFolder = Directory.GetCurrentDirectory();
+
+    public TV()
+    {
+        Host.Reset();
+        Copy(Repo + "/Settings", Settings);
+        Directory.CreateDirectory(Root + "Channels");
+        File.Copy(Repo + "/tests/data/test.mkv", Root + "a.mkv");
+        File.Copy(Repo + "/tests/data/blank.mp4", Root + "b.mp4");
+        File.WriteAllText(Settings + "Settings.cf", "{\"RootFolders\": [\"" + Root + "\"]}");
+        Directory.SetCurrentDirectory(Folder);
+        Application.logMessageReceived += OnLog;
+    }
+
+    // Writes Channels/NAME.tv with ROOTED entries "a.mkv:2023", "b.mp4:1000"...; returns its path.
+    public string Channel(string name, int number, params string[] entries)
+    {
+        string path = Root + "Channels/" + name + ".tv";
+        var playlist = entries.Select(e => e.Split(':')).Select(e => "{\"Path\":\"" + e[0] + "\",\"PathType\":1,\"Length\":" + e[1] + "}");
+        File.WriteAllText(path, "{\"Number\":" + number + ",\"TimeCreated\":0,\"playlist\":[" + string.Join(",", playlist) + "]}");
+        return path;
+    }
+
+    public TV Start()
+    {
+        FakeTVScene.Build();
+        Program.Frame();
+        return this;
+    }
+
+    // Runs player commands, one a line; the answers to file dialogs are given with Answer.
+    public void Run(params string[] commands)
+    {
+        foreach (string command in commands)
+            Program.Run(command);
+    }
+
+    public void Answer(params string[] lines)
+    {
+        Console.SetIn(new StringReader(string.Join("\n", lines) + "\n"));
+    }
+
+    public string Screen()
+    {
+        return Program.Screen();
+    }
+
+    public static T Find<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
+    public static FakeTVTuner Tuner => Find<FakeTVTuner>();
+    public static Channels Channels => Find<Channels>();
+
+    public bool Logged(string text)
+    {
+        return Log.Any(line => line.Contains(text));
+    }
+
+    void OnLog(string message, string stackTrace, LogType type)
+    {
+        Log.Add(message);
+    }
+
+    public void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        Host.Reset();
+        Directory.SetCurrentDirectory(oldFolder);
+        Directory.Delete(Folder, true);
+    }
+
+    static void Copy(string from, string to)
+    {
+        Directory.CreateDirectory(to);
+        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+        {
+            string target = to + Path.GetRelativePath(from, file);
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            if (Path.GetFileName(file) != "Settings.cf")
+                File.Copy(file, target);
+        }
+    }
+
+    static string FindRepo([CallerFilePath] string thisFile = "")
+    {
+        return Path.GetDirectoryName(Path.GetDirectoryName(thisFile));
+    }
+}
