@@ -165,11 +165,6 @@ public class Channel
         string path = FileBrowser.SaveFilePanel("Rename Channel", Path.GetDirectoryName(WindowsPath), Name, "tv");
         if (string.IsNullOrWhiteSpace(path) || Path.GetFullPath(path) == Path.GetFullPath(WindowsPath))
             return false;
-        if (File.Exists(path))
-        {
-            Debug.LogError("Can't rename " + Name + ": " + path + " already exists");
-            return false;
-        }
 
         string oldPath = WindowsPath;
         string oldName = Name;

@@ -1,7 +1,5 @@
-using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using UnityEngine;
 
 // The program's preferences: one JSON object in Paths.Settings + "Settings.cf".
 public static class PPrefs
@@ -26,32 +24,14 @@ public static class PPrefs
 	{
 		loadedPath = path;
 		values = new JObject();
-		if (!System.IO.File.Exists(path))
-			return;
-		try
-		{
-			values = JsonConvert.DeserializeObject<JObject>(Serializer.ReadTextFile(path), Serializer.Settings) ?? new JObject();
-		}
-		catch (JsonException e)
-		{
-			Debug.LogError("Could not read " + path + ": " + e.Message);
-		}
+		if (System.IO.File.Exists(path))
+			values = JsonConvert.DeserializeObject<JObject>(Serializer.ReadTextFile(path), Serializer.Settings);
 	}
 
 	static T Get<T>(string key, T defaultValue)
 	{
 		JToken token = Values[key];
-		if (token == null)
-			return defaultValue;
-		try
-		{
-			return token.ToObject<T>(serializer);
-		}
-		catch (Exception e)
-		{
-			Debug.LogWarning("Settings.cf: bad value for " + key + ": " + e.Message);
-			return defaultValue;
-		}
+		return token == null ? defaultValue : token.ToObject<T>(serializer);
 	}
 
 	static void Set(string key, object value)
