@@ -161,7 +161,7 @@ public class OverlayInterface : MonoBehaviour {
 			if(subtitleTrack >= tuner.player.GetSubtitleTracksCount()){
 				subtitleTrack = 0;
 			}
-			string message = tuner.SetSubtitleTrack(subtitleTrack);
+			string message = tuner.SetSubtitleTrack(subtitleTrack, true);
 			ShowMessage(message);
 		}
 
@@ -171,7 +171,7 @@ public class OverlayInterface : MonoBehaviour {
 			if(audioTrack >= tuner.player.GetAudioTracksCount()){
 				audioTrack = startTTrack;
 			}
-			string message = tuner.SetAudioTrack(audioTrack);
+			string message = tuner.SetAudioTrack(audioTrack, true);
 			ShowMessage(message);
 		}
 

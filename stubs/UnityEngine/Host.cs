@@ -81,6 +81,8 @@ namespace UnityEngine
 		/// <summary>Destroys every object at once and forgets all state (input, requests, PlayerPrefs cache, shader globals, time).</summary>
 		public static void Reset()
 		{
+			// As a scene unloads: every component is disabled before any is destroyed.
+			foreach (Component c in AllObjects().SelectMany(g => g.components).ToArray()) if (c.enabledCalled) { c.enabledCalled = false; Call(c, "OnDisable"); }
 			foreach (GameObject go in roots.ToArray()) DestroyNow(go);
 			roots.Clear(); Components.Clear(); destroyQueue.Clear(); coroutines.Clear();
 			Buttons.Clear(); Axes.Clear(); MouseButtons.Clear(); InputAxes.Clear();

@@ -695,10 +695,10 @@ public class Channels : MonoBehaviour
             if(channel != null && channel.Unlisted){
                 UnityEngine.Debug.Log("Listing: " + channel.Name);
                 channel.Unlisted = false;
-                channel.Save(false);
                 UnlistedChannels.Remove(channel);
                 channel.Number = GetSafeChannelNumber(minNumber);
                 NumberedChannels[channel.Number] = channel;
+                channel.Save(false);
             }
         }
     }

@@ -14,7 +14,7 @@ public class FakeTVInterface : MonoBehaviour
     {
         if (RW.Input.GetButtonDown("hideMouse"))
         {
-            if (Menus.CurrentPage == MenuPage.NONE)
+            if (Menus.CurrentPage == MenuPage.OVERLAY)
             {
                 MousePointer.ToggleAuto();
                 MousePointer.Auto();

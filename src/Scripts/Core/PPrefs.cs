@@ -13,7 +13,7 @@ public static class PPrefs
 	{
 		get
 		{
-			string path = Paths.Settings + "Settings.cf";
+			string path = System.IO.Path.GetFullPath(Paths.Settings + "Settings.cf");
 			if (values == null || path != loadedPath)
 				Load(path);
 			return values;
@@ -63,7 +63,7 @@ public static class PPrefs
 	public static void DeleteAll()
 	{
 		values = new JObject();
-		loadedPath = Paths.Settings + "Settings.cf";
+		loadedPath = System.IO.Path.GetFullPath(Paths.Settings + "Settings.cf");
 		Save();
 	}
 }

@@ -109,11 +109,12 @@ public class ScrambleCodes : MonoBehaviour
         Debug.Log("UNSCRAMBLE");
         code = code.TrimStart('X');
         code = code.TrimEnd('X');
+        bool scrambled = current.tuner.currentChannel.Scrambled;
         if (!current.codes.Contains(code))
         {
             current.codes.Add(code);
         }
-        if (current.tuner.currentChannel.Scrambled)
+        if (scrambled)
         {
             current.tuner.SwitchChannel();
         }

@@ -48,7 +48,7 @@ public class Theme : MonoBehaviour
     {
         get
         {
-            if (colors == null || loadedFrom != Paths.Settings)
+            if (colors == null || loadedFrom != Path.GetFullPath(Paths.Settings))
                 Load();
             return colors;
         }
@@ -56,7 +56,7 @@ public class Theme : MonoBehaviour
 
     static void Load()
     {
-        loadedFrom = Paths.Settings;
+        loadedFrom = Path.GetFullPath(Paths.Settings);
         colors = new Dictionary<string, Color>();
 
         string path = loadedFrom + "Theme.cf";

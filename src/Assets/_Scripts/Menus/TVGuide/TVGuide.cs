@@ -81,7 +81,7 @@ public class TVGuide : SelectableClickyList<TVGuideChannelWrapper, TVGuideEntry>
 		ScrollPosition = channel - target;
 		Scroll(0);
 
-		SingleSelect(Data[channel]);
+		SingleSelect(Data[Mathf.Clamp(channel, 0, Data.Count - 1)]);
 	}
 
 	// Move the selection by the given distance, optionally switching to that channel.

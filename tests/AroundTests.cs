@@ -1,0 +1,277 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// JOBS.md "Around" (19-28): window, mouse, on-screen log, debug keys, theme, status.json, channel lists, 3D room and the rest.
+public class AroundTests
+{
+    static void Prefs(TV tv, string json)
+    {
+        File.WriteAllText(tv.Settings + "Settings.cf", "{\"RootFolders\": [\"" + tv.Root + "\"], " + json + "}");
+    }
+
+    static string SettingsFile(TV tv) => File.ReadAllText(tv.Settings + "Settings.cf");
+
+    static Channel Saved(string tvFile) => Channels.LoadFromTvFile(tvFile);
+
+    [Fact]
+    public void FullscreenKeyUsesTheModeAndWindowedTakesTheVideoSize()
+    {
+        using (TV tv = new TV())
+        {
+            Screen.SetResolution(1280, 720, false);
+            tv.Channel("Alpha", 0, "a.mkv:2023");
+            Prefs(tv, "\"fullscreenMode\": 1, \"fullscreenDownscale\": 2");
+            tv.Start();
+            tv.Run("press fullscreen");
+            Assert.True(Screen.fullScreen);
+            Assert.Equal(960, Screen.width);
+
+            tv.Run("press fullscreen");
+            Assert.False(Screen.fullScreen);
+            Assert.Equal(Mathf.Max(TV.Tuner.VideoWidth, 400), Screen.width);
+
+            PPrefs.SetInt("fullscreenMode", 2);
+            PPrefs.SetInt("fullscreenHeight", 600);
+            tv.Run("press fullscreen");
+            Assert.Equal((640, 600), (Screen.width, Screen.height));
+            PPrefs.SetInt("fullscreenMode", 0);
+            tv.Run("press fullscreen", "press fullscreen");
+            Assert.Equal((1920, true), (Screen.width, Screen.fullScreen));
+            Screen.SetResolution(1280, 720, false);
+        }
+    }
+
+    [Fact]
+    public void HideMouseTogglesAutoShowAndTheCursorHidesAfterMouseHideTime()
+    {
+        using (TV tv = new TV())
+        {
+            Prefs(tv, "\"MouseHideTime\": 0.5");
+            tv.Start();
+            tv.Run("press hideMouse");
+            Assert.Contains("\"MousePointerShowAuto\": 0", SettingsFile(tv));
+            Assert.False(Cursor.visible);
+            tv.Run("press hideMouse");
+            Assert.Contains("\"MousePointerShowAuto\": 1", SettingsFile(tv));
+            Assert.True(Cursor.visible);
+            tv.Run("wait 0.8");
+            Assert.False(Cursor.visible);
+        }
+    }
+
+    [Fact]
+    public void ConsoleKeysShowTheLogAddStackTracesAndOpenLogs()
+    {
+        using (TV tv = new TV())
+        {
+            tv.Start();
+            DebugConsole console = TV.Find<DebugConsole>();
+            Assert.False(console.TextMesh.gameObject.activeSelf);
+            tv.Run("press console");
+            Assert.True(console.TextMesh.gameObject.activeSelf);
+            Assert.Contains("\"ConsoleEnabled\": true", SettingsFile(tv));
+
+            tv.Run("press consoleLevel");
+            Assert.Contains("\"ConsoleLevel\": 1", SettingsFile(tv));
+            Debug.Log("traced");
+            Assert.Contains("traced\n", console.TextMesh.text);
+            Assert.Contains("traced", tv.Screen());
+            tv.Run("press viewLogs");
+            Assert.True(tv.Logged("Open AppData Logs Folder: "));
+        }
+    }
+
+    [Fact]
+    public void DebugKeysFlipVlcLogsCountScreenshotUpdateWipeOpenAndReset()
+    {
+        using (TV tv = new TV())
+        {
+            string alpha = tv.Channel("Alpha", 0, "a.mkv:2023");
+            File.WriteAllText(alpha, File.ReadAllText(alpha).Replace("{\"Number\"", "{\"Tags\":[\"News\"],\"Number\""));
+            string abs = tv.Channel("Abs", 1, tv.Root + "b.mp4:1000");
+            Prefs(tv, "\"autoScreenshotWaitBeforeScreenshot\": 0.1, \"autoScreenshotWaitAfterScreenshot\": 0.1");
+            tv.Start();
+
+            tv.Run("press Debug1");
+            Assert.Contains("\"LogVlcToConsole\": true", SettingsFile(tv));
+            tv.Run("press Debug3", "wait 0.2");
+            Assert.True(tv.Logged("2 total channels."));
+            tv.Run("press Debug6");
+            Assert.Equal(PathType.ABSOLUTE, Saved(abs).playlist[0].PathType);
+            tv.Run("press Debug9");
+            Assert.Empty(Saved(alpha).Tags);
+            tv.Run("press Debug10");
+            Assert.True(tv.Logged("Opening " + alpha));
+
+            tv.Run("press Debug4", "wait 2.8");
+            Assert.NotEmpty(Directory.GetFiles(tv.Settings + "Screenshots", "Alpha *.png"));
+
+            tv.Run("press Debug8", "press Debug8");
+            Assert.Contains("RootFolders", SettingsFile(tv));
+            tv.Run("press Debug8");
+            Assert.DoesNotContain("RootFolders", SettingsFile(tv));
+        }
+    }
+
+    [Fact]
+    public void ThemeKeyReloadsColoursAndUnknownNamesAreMagenta()
+    {
+        using (TV tv = new TV())
+        {
+            tv.Start();
+            tv.Run("press menu");
+            Button build = TV.Find<BuildNumberDisplay>().GetComponent<Button>();
+            Assert.NotEqual(Color.cyan, build.colors.normalColor);
+            string theme = tv.Settings + "Theme.cf";
+            File.WriteAllText(theme, Regex.Replace(File.ReadAllText(theme), "\"MainMenuStripe4\": \"#\\w+\"", "\"MainMenuStripe4\": \"#00FFFF\""));
+            tv.Run("press theme");
+            Assert.Equal(Color.cyan, build.colors.normalColor);
+
+            Assert.Equal(Color.magenta, Theme.GetColor("NoSuchColour"));
+            Assert.True(tv.Logged("Theme has no color named NoSuchColour"));
+        }
+    }
+
+    [Fact]
+    public void StatusJsonFollowsTheChannelWhenWriteStatusJsonIsOn()
+    {
+        using (TV tv = new TV())
+        {
+            tv.Channel("Alpha", 0, "a.mkv:2023");
+            tv.Channel("Beta", 1, "b.mp4:1000");
+            Prefs(tv, "\"WriteStatusJson\": true");
+            tv.Start();
+            string status = File.ReadAllText(tv.Settings + "status.json");
+            Assert.Contains(tv.Root + "a.mkv", status);
+            Assert.Contains(tv.Root + "Channels/Alpha.tv", status);
+
+            tv.Run("press 1", "press enter");
+            status = File.ReadAllText(tv.Settings + "status.json");
+            Assert.Contains(tv.Root + "b.mp4", status);
+            Assert.Contains(tv.Root + "Channels/Beta.tv", status);
+        }
+    }
+
+    [Fact]
+    public void ChannelListsExportImportAndCheck()
+    {
+        using (TV tv = new TV())
+        {
+            string alpha = tv.Channel("Alpha", 0, "a.mkv:2023");
+            string beta = tv.Channel("Beta", 1, "b.mp4:1000");
+            string gamma = tv.Channel("Gamma", 2, "b.mp4:1000");
+            tv.Start();
+            string list = tv.Folder + "/list.txt";
+
+            tv.Answer(list);
+            tv.Run("send Channels ExportListFile");
+            Assert.Equal(new[] { "Alpha", "Beta", "Gamma" }, File.ReadAllLines(list));
+            tv.Answer(list);
+            tv.Run("send Channels ExportNumberedListFile");
+            Assert.Equal(new[] { "000. Alpha", "001. Beta", "002. Gamma" }, File.ReadAllLines(list));
+            tv.Answer(list);
+            tv.Run("send Channels ExportSizes", "wait 0.3");
+            string[] sizes = File.ReadAllLines(list);
+            Assert.Equal(3, sizes.Length);
+            Assert.StartsWith("2, \"Gamma\", ", sizes[2]);
+
+            File.WriteAllLines(list, new[] { "Alpha", "Nope" });
+            tv.Answer(list);
+            tv.Run("send Channels DeepTestImport", "wait 0.5");
+            Assert.True(tv.Logged("Line has no corresponding channel: Nope"));
+            Assert.True(tv.Logged("Name has no corresponding line: Beta"));
+
+            File.WriteAllLines(list, new[] { "007. Alpha" });
+            tv.Answer(list);
+            tv.Run("send Channels ImportNumberedListFile");
+            Assert.Equal(7, Saved(alpha).Number);
+
+            // ImportListFile numbers by line and unlists the rest from 4500.
+            File.WriteAllLines(list, new[] { "Gamma", "Alpha" });
+            tv.Answer(list);
+            tv.Run("send Channels ImportListFile", "wait 0.4");
+            Assert.Equal((0, false), (Saved(gamma).Number, Saved(gamma).Unlisted));
+            Assert.Equal(1, Saved(alpha).Number);
+            Assert.Equal((4500, true), (Saved(beta).Number, Saved(beta).Unlisted));
+        }
+    }
+
+    [Fact]
+    public void RoomAddsItsScreenRendersCamerasToTexturesAndZooms()
+    {
+        using (TV tv = new TV())
+        {
+            Prefs(tv, "\"Enable3DOverlay\": true, \"Enable3DGui\": true");
+            tv.Start();
+            FakeTVWorld world = TV.Find<FakeTVWorld>();
+            Assert.Contains(world.Screens[0], TV.Tuner.screens);
+            Assert.NotNull(world.GuiCam.GetComponent<Camera>().targetTexture);
+            Assert.NotNull(world.OverlayCam.GetComponent<Camera>().targetTexture);
+
+            Camera room = TV.Find<SimpleSmoothMouseLook>().GetComponent<Camera>();
+            float fov = room.fieldOfView;
+            tv.Run("press cameraZoomIn");
+            Assert.True(room.fieldOfView < fov);
+            tv.Run("hold cameraZoomOut 0.3");
+            Assert.True(room.fieldOfView > fov);
+        }
+    }
+
+    [Fact]
+    public void SlideshowSwitchesImages()
+    {
+        using (TV tv = new TV())
+        {
+            tv.Start();
+            string folder = tv.Folder + "/slides/";
+            Directory.CreateDirectory(folder);
+            for (int w = 1; w <= 2; w++)
+                File.WriteAllBytes(folder + w + ".png", new byte[] { 0x89, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, (byte)w, 0, 0, 0, 1 });
+            GameObject slides = new GameObject("Slides");
+            MeshRenderer renderer = slides.AddComponent<MeshRenderer>();
+            FolderSlideshow show = slides.AddComponent<FolderSlideshow>();
+            show.path = folder;
+            show.switchTime = 0.2f;
+            var seen = new HashSet<int>();
+            for (int i = 0; i < 10; i++)
+            {
+                tv.Run("wait 0.05");
+                seen.Add(renderer.material.mainTexture.width);
+            }
+            Assert.Equal(new[] { 1, 2 }, seen.OrderBy(w => w));
+        }
+    }
+
+    [Fact]
+    public void BuildNumberTimingFileOverscanAndChannelRoot()
+    {
+        using (TV tv = new TV())
+        {
+            File.Delete(tv.Settings + "Timing.cf");
+            Prefs(tv, "\"overscanHorizontal\": 0.1, \"overscanVertical\": 0.05");
+            tv.Start();
+            Assert.Contains("\"XCodeAuto\"", File.ReadAllText(tv.Settings + "Timing.cf"));
+            tv.Run("");
+            Assert.Equal(new Vector2(0.1f, 0.05f) * new Vector2(Screen.width, Screen.height), TV.Find<OverscanGUI>().GetComponent<RectTransform>().offsetMin);
+
+            tv.Run("press menu");
+            BuildNumberDisplay build = TV.Find<BuildNumberDisplay>();
+            TextMeshProUGUI text = build.GetComponentInChildren<TextMeshProUGUI>(true);
+            Assert.False(text.gameObject.activeSelf);
+            build.GetComponent<Button>().onClick.Invoke();
+            Assert.True(text.gameObject.activeSelf);
+            Assert.Contains("1.0", text.text);
+
+            tv.Answer(tv.Root);
+            tv.Run("send FakeTVSettings UpdateChannelRoot");
+            Assert.Equal(tv.Root + "\\", PlayerPrefs.GetString("ChannelsRoot"));
+            Assert.Contains("ChannelsRoot", File.ReadAllText(tv.Folder + "/PlayerPrefs.json"));
+        }
+    }
+}
