@@ -135,31 +135,31 @@ public static class FakeTVScene
         preferences.buttonPrefab = ButtonPrefab("PreferencesEditorButton");
         preferences.buttonList = List(menus.prefencesEditor);
         preferences.title = Text(menus.prefencesEditor, "Title");
-        preferences.TagsEditor = Tab(menus.prefencesEditor, "Tags");
+        preferences.TagsEditor = Page(menus.prefencesEditor, "Tags");
         TagsEditor tagsEditor = preferences.TagsEditor.AddComponent<TagsEditor>();
         tagsEditor.tags = tagsManager;
         tagsEditor.buttonList = List(preferences.TagsEditor);
         tagsEditor.pathPrefab = TagsFieldPrefab();
-        preferences.PathEditor = Tab(menus.prefencesEditor, "Roots");
+        preferences.PathEditor = Page(menus.prefencesEditor, "Roots");
         PathEditor pathEditor = preferences.PathEditor.AddComponent<PathEditor>();
         pathEditor.buttonList = List(preferences.PathEditor);
         pathEditor.pathPrefab = PathFieldPrefab<PathEditorField>();
-        preferences.ChannelsEditor = Tab(menus.prefencesEditor, "ChannelFolders");
+        preferences.ChannelsEditor = Page(menus.prefencesEditor, "ChannelFolders");
         ChannelPathEditor channelPathEditor = preferences.ChannelsEditor.AddComponent<ChannelPathEditor>();
         channelPathEditor.buttonList = List(preferences.ChannelsEditor);
         ChannelPathEditorField channelField = PathFieldPrefab<ChannelPathEditorField>();
         channelField.RootedButton = Button(channelField.gameObject, "Rooted", "PreferencesEditorButton");
         channelField.DeepButton = Button(channelField.gameObject, "Deep", "PreferencesEditorButton");
         channelPathEditor.pathPrefab = channelField;
-        preferences.GraphicsEditor = Tab(menus.prefencesEditor, "Graphics");
+        preferences.GraphicsEditor = Page(menus.prefencesEditor, "Graphics");
         GraphicsSettingsEditor graphics = preferences.GraphicsEditor.AddComponent<GraphicsSettingsEditor>();
         graphics.buttonList = List(preferences.GraphicsEditor);
         graphics.fieldPrefab = GraphicsFieldPrefab();
-        preferences.DebugEditor = Tab(menus.prefencesEditor, "Debug");
+        preferences.DebugEditor = Page(menus.prefencesEditor, "Debug");
         DebugSettingsEditor debugSettings = preferences.DebugEditor.AddComponent<DebugSettingsEditor>();
         debugSettings.buttonList = List(preferences.DebugEditor);
         debugSettings.fieldPrefab = SettingsFieldPrefab();
-        preferences.ScrambleCodesEditor = Tab(menus.prefencesEditor, "Codes");
+        preferences.ScrambleCodesEditor = Page(menus.prefencesEditor, "Codes");
         ScrambleCodeEditor codesEditor = preferences.ScrambleCodesEditor.AddComponent<ScrambleCodeEditor>();
         codesEditor.buttonList = List(preferences.ScrambleCodesEditor);
         codesEditor.buttonPrefab = ButtonPrefab("PreferencesEditorButton");
@@ -220,11 +220,6 @@ public static class FakeTVScene
         GameObject page = Make(name, menus.transform);
         page.SetActive(false);
         return page;
-    }
-
-    static GameObject Tab(GameObject page, string name)
-    {
-        return Page(page, name);
     }
 
     static TextMeshProUGUI Text(GameObject parent, string name, string text = "")
