@@ -67,23 +67,19 @@ public class WatchingTests
     }
 
     [Fact]
-    public void DigitsTuneOnEnterOrAfterAPause()
+    public void DigitsTuneAfterAPause() // digits then enter: PlayerTests
     {
         using (TV tv = new TV())
         {
-            tv.Channel("Alpha", 2, "b.mp4:1000");
             tv.Channel("Beta", 12, "b.mp4:1000");
             tv.Start();
 
-            Keys(tv, "12\n");
-            Assert.Equal("Beta", TV.Tuner.currentChannel.Name);
-
-            Keys(tv, "2");
+            Keys(tv, "12");
             tv.Run("wait 1.7"); // the submit at 1.1 s of game time, which may lag behind under load
-            Assert.Equal("Alpha", TV.Tuner.currentChannel.Name);
+            Assert.Equal("Beta", TV.Tuner.currentChannel.Name);
             string[] screen = tv.Screen().Split('\n');
-            Assert.Contains("Alpha", screen);
-            Assert.Contains("02", screen);
+            Assert.Contains("Beta", screen);
+            Assert.Contains("12", screen);
         }
     }
 

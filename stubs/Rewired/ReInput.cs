@@ -25,7 +25,6 @@ namespace Rewired
 		internal Player(int id) { this.id = id; }
 		public bool GetButtonDown(string actionName) => id == 0 && Host.down.Contains(actionName);
 		public bool GetButton(string actionName) => id == 0 && Host.held.Contains(actionName);
-		public bool GetButtonUp(string actionName) => id == 0 && Host.up.Contains(actionName);
 		public float GetAxis(string actionName) => id == 0 && Host.Axes.TryGetValue(actionName, out float v) ? v : 0;
 	}
 }

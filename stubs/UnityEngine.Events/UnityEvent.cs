@@ -28,10 +28,7 @@ namespace UnityEngine.Events
 			m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
 		}
 
-		public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
-
 		protected void AddCall(Delegate call) { Calls.Add(call); }
-		protected void RemoveCall(Delegate call) { Calls.Remove(call); }
 
 		// Removes the runtime listeners only, as Unity does.
 		public void RemoveAllListeners() { Calls.Clear(); }
@@ -68,21 +65,9 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { AddCall(call); }
-		public void RemoveListener(UnityAction call) { RemoveCall(call); }
 		public void Invoke()
 		{
 			foreach (UnityAction call in PrepareInvoke(new object[0])) call();
-		}
-	}
-
-	[Serializable]
-	public class UnityEvent<T0> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
-		public void Invoke(T0 arg0)
-		{
-			foreach (UnityAction<T0> call in PrepareInvoke(new object[] { arg0 })) call(arg0);
 		}
 	}
 }

@@ -13,7 +13,5 @@ namespace UnityEngine.UI
 			get { return m_Image != null ? m_Image : GetComponent<Image>(); }
 			set { m_Image = value; }
 		}
-
-		public bool IsInteractable() { return interactable; }
 	}
 }

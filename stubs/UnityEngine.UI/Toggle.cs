@@ -3,6 +3,5 @@ namespace UnityEngine.UI
 {
 	public class Toggle : Selectable
 	{
-		public bool isOn;
 	}
 }

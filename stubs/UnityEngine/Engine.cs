@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public enum LogType { Error, Assert, Warning, Log, Exception }
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13 }
 
 	public static class Debug
 	{
@@ -49,17 +49,12 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static bool GetMouseButtonDown(int button) => Host.mouseDown.Contains(button);
-		public static bool GetMouseButton(int button) => Host.mouseHeld.Contains(button);
-		public static bool GetMouseButtonUp(int button) => Host.mouseUp.Contains(button);
 		public static Vector2 mouseScrollDelta => Host.MouseScroll;
-		public static Vector3 mousePosition => Host.MousePosition;
 		public static float GetAxis(string axisName) => Host.InputAxes.TryGetValue(axisName, out float v) ? v : 0;
 		public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal readonly MonoBehaviour owner;
 		internal readonly IEnumerator root;
@@ -71,22 +66,22 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; root = routine; stack.Push(routine); }
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+	public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
-	public class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+	public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }

@@ -26,17 +26,15 @@ namespace UnityEngine
 		public static readonly HashSet<int> MouseButtons = new HashSet<int>();            // held legacy mouse buttons
 		public static readonly Dictionary<string, float> InputAxes = new Dictionary<string, float>(); // legacy Input.GetAxis
 		public static Vector2 MouseScroll;
-		public static Vector3 MousePosition;
 		public static void Hold(string action) => Buttons.Add(action);
 		public static void Release(string action) => Buttons.Remove(action);
-		internal static HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), up = new HashSet<string>();
-		internal static HashSet<int> mouseHeld = new HashSet<int>(), mouseDown = new HashSet<int>(), mouseUp = new HashSet<int>();
+		internal static HashSet<string> held = new HashSet<string>(), down = new HashSet<string>();
+		internal static HashSet<int> mouseHeld = new HashSet<int>(), mouseDown = new HashSet<int>();
 
 		public static bool QuitRequested { get; private set; }
 		public static string SceneRequested { get; private set; }
-		public static event Action OnQuit;
 		public static event Action<string> OnLoadScene;
-		internal static void RequestQuit() { QuitRequested = true; OnQuit?.Invoke(); }
+		internal static void RequestQuit() { QuitRequested = true; }
 		internal static void RequestScene(string name) { SceneRequested = name; OnLoadScene?.Invoke(name); }
 
 		/// <summary>Every GameObject of the scene, roots in order, each followed by its children.</summary>
@@ -54,11 +52,9 @@ namespace UnityEngine
 			var before = held;
 			held = new HashSet<string>(Buttons);
 			down = new HashSet<string>(held.Except(before));
-			up = new HashSet<string>(before.Except(held));
 			var mouseBefore = mouseHeld;
 			mouseHeld = new HashSet<int>(MouseButtons);
 			mouseDown = new HashSet<int>(mouseHeld.Except(mouseBefore));
-			mouseUp = new HashSet<int>(mouseBefore.Except(mouseHeld));
 
 			for (int i = 0; i < Components.Count; i++)
 			{
@@ -86,8 +82,8 @@ namespace UnityEngine
 			foreach (GameObject go in roots.ToArray()) DestroyNow(go);
 			roots.Clear(); Components.Clear(); destroyQueue.Clear(); coroutines.Clear();
 			Buttons.Clear(); Axes.Clear(); MouseButtons.Clear(); InputAxes.Clear();
-			MouseScroll = default; MousePosition = default;
-			held.Clear(); down.Clear(); up.Clear(); mouseHeld.Clear(); mouseDown.Clear(); mouseUp.Clear();
+			MouseScroll = default;
+			held.Clear(); down.Clear(); mouseHeld.Clear(); mouseDown.Clear();
 			QuitRequested = false; SceneRequested = null;
 			PlayerPrefs.Forget();
 			Shader.Forget();

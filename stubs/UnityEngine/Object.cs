@@ -24,10 +24,7 @@ namespace UnityEngine
 		public override int GetHashCode() => base.GetHashCode();
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 
-		public static T Instantiate<T>(T original) where T : Object => (T)Serialization.Clone(original, null);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Serialization.Clone(original, parent);
-		public static Object Instantiate(Object original) => Serialization.Clone(original, null);
-		public static Object Instantiate(Object original, Transform parent) => Serialization.Clone(original, parent);
 
 		public static void Destroy(Object obj) => Host.QueueDestroy(obj);
 
@@ -41,10 +38,8 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		public Transform transform { get; internal set; }
 		public string tag = "Untagged";
-		public int layer;
 		internal bool active = true;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -53,7 +48,6 @@ namespace UnityEngine
 			foreach (Type t in components) AddComponent(t);
 		}
 
-		public GameObject gameObject => this;
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && !destroyed && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 
@@ -96,7 +90,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
 		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
 		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
@@ -125,8 +118,6 @@ namespace UnityEngine
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag) => Host.AllObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Host.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-		public bool CompareTag(string t) => tag == t;
 	}
 
 	public class Component : Object
@@ -136,14 +127,9 @@ namespace UnityEngine
 
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
-		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => gameObject.GetComponent(type);
-		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>(bool includeInactive = false) => gameObject.GetComponentInParent<T>(includeInactive);
-		public bool CompareTag(string t) => gameObject.tag == t;
 	}
 
 	public class Behaviour : Component
@@ -154,14 +140,11 @@ namespace UnityEngine
 			get => m_Enabled;
 			set { if (m_Enabled == value) return; m_Enabled = value; if (gameObject != null) Host.Sync(this); }
 		}
-		public bool isActiveAndEnabled => m_Enabled && gameObject.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopCoroutine(IEnumerator routine) => Host.StopCoroutines(this, routine);
 		public void StopAllCoroutines() => Host.StopCoroutines(this, null);
 	}
 }

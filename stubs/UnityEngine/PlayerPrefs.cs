@@ -27,13 +27,7 @@ namespace UnityEngine
 		static JToken Get(string key, JTokenType type) => Data[key] is JValue v && v.Type == type ? v : null;
 
 		public static string GetString(string key, string defaultValue = "") => (string)Get(key, JTokenType.String) ?? defaultValue;
-		public static int GetInt(string key, int defaultValue = 0) => (int?)Get(key, JTokenType.Integer) ?? defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0) => (float?)Get(key, JTokenType.Float) ?? defaultValue;
 		public static void SetString(string key, string value) => Data[key] = value;
-		public static void SetInt(string key, int value) => Data[key] = value;
-		public static void SetFloat(string key, float value) => Data[key] = value;
-		public static bool HasKey(string key) => Data.ContainsKey(key);
-		public static void DeleteKey(string key) => Data.Remove(key);
 		public static void DeleteAll() => Data.RemoveAll();
 
 		public static void Save()

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public static void SetGlobalFloat(string name, float value) => floats[name] = value;
 		public static void SetGlobalVector(string name, Vector4 value) => vectors[name] = value;
 		public static float GetGlobalFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0;
-		public static Vector4 GetGlobalVector(string name) => vectors.TryGetValue(name, out Vector4 v) ? v : default;
 		internal static void Forget() { floats.Clear(); vectors.Clear(); }
 	}
 
@@ -35,8 +34,6 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) => floats[name] = value;
 		public void SetVector(string name, Vector4 value) => vectors[name] = value;
 		public void SetTexture(string name, Texture value) => textures[name] = value;
-		public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0;
-		public Vector4 GetVector(string name) => vectors.TryGetValue(name, out Vector4 v) ? v : default;
 		public Texture GetTexture(string name) => textures.TryGetValue(name, out Texture v) ? v : null;
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 	}
@@ -71,8 +68,7 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public int depth;
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
 	}
 
 	public static class ImageConversion
@@ -109,7 +105,6 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public float volume = 1;
 	}
 
 	public struct Resolution
@@ -133,7 +128,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum CursorLockMode { None, Locked, Confined }
+	public enum CursorLockMode { None, Locked }
 
 	public static class Cursor
 	{

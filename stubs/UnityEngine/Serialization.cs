@@ -84,7 +84,7 @@ namespace UnityEngine
 
 		static GameObject CopyTree(GameObject source, Transform parent, Dictionary<object, object> map)
 		{
-			var go = new GameObject(source.name) { tag = source.tag, layer = source.layer, active = source.active };
+			var go = new GameObject(source.name) { tag = source.tag, active = source.active };
 			if (source.transform.GetType() != typeof(Transform)) go.Add(source.transform.GetType());
 			if (parent is not null) go.transform.Attach(parent);
 			map[source] = go;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		Transform parentTransform;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -44,7 +44,6 @@ namespace UnityEngine
 		}
 
 		IList Siblings => parentTransform is null ? Host.roots : parentTransform.children;
-		public int GetSiblingIndex() => parentTransform is null ? Host.roots.IndexOf(gameObject) : parentTransform.children.IndexOf(this);
 		public void SetSiblingIndex(int index)
 		{
 			IList list = Siblings;
@@ -52,10 +51,6 @@ namespace UnityEngine
 			list.Remove(self);
 			list.Insert(index < 0 ? 0 : index > list.Count ? list.Count : index, self);
 		}
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 	}
 
 	public class RectTransform : Transform
