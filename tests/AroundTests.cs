@@ -10,13 +10,6 @@ using Xunit;
 // JOBS.md "Around" (19-28): window, mouse, on-screen log, debug keys, theme, status.json, channel lists, 3D room and the rest.
 public class AroundTests
 {
-    static void Prefs(TV tv, string json)
-    {
-        File.WriteAllText(tv.Settings + "Settings.cf", "{\"RootFolders\": [\"" + tv.Root + "\"], " + json + "}");
-    }
-
-    static string SettingsFile(TV tv) => File.ReadAllText(tv.Settings + "Settings.cf");
-
     static Channel Saved(string tvFile) => Channels.LoadFromTvFile(tvFile);
 
     [Fact]
@@ -26,7 +19,7 @@ public class AroundTests
         {
             Screen.SetResolution(1280, 720, false);
             tv.Channel("Alpha", 0, "a.mkv:2023");
-            Prefs(tv, "\"fullscreenMode\": 1, \"fullscreenDownscale\": 2");
+            tv.Prefs("\"fullscreenMode\": 1, \"fullscreenDownscale\": 2");
             tv.Start();
             tv.Run("press fullscreen");
             Assert.True(Screen.fullScreen);
@@ -52,13 +45,13 @@ public class AroundTests
     {
         using (TV tv = new TV())
         {
-            Prefs(tv, "\"MouseHideTime\": 0.5");
+            tv.Prefs("\"MouseHideTime\": 0.5");
             tv.Start();
             tv.Run("press hideMouse");
-            Assert.Contains("\"MousePointerShowAuto\": 0", SettingsFile(tv));
+            Assert.Contains("\"MousePointerShowAuto\": 0", tv.SettingsFile);
             Assert.False(Cursor.visible);
             tv.Run("press hideMouse");
-            Assert.Contains("\"MousePointerShowAuto\": 1", SettingsFile(tv));
+            Assert.Contains("\"MousePointerShowAuto\": 1", tv.SettingsFile);
             Assert.True(Cursor.visible);
             tv.Run("wait 0.8");
             Assert.False(Cursor.visible);
@@ -75,10 +68,10 @@ public class AroundTests
             Assert.False(console.TextMesh.gameObject.activeSelf);
             tv.Run("press console");
             Assert.True(console.TextMesh.gameObject.activeSelf);
-            Assert.Contains("\"ConsoleEnabled\": true", SettingsFile(tv));
+            Assert.Contains("\"ConsoleEnabled\": true", tv.SettingsFile);
 
             tv.Run("press consoleLevel");
-            Assert.Contains("\"ConsoleLevel\": 1", SettingsFile(tv));
+            Assert.Contains("\"ConsoleLevel\": 1", tv.SettingsFile);
             Debug.Log("traced");
             Assert.Contains("traced\n", console.TextMesh.text);
             Assert.Contains("traced", tv.Screen());
@@ -95,11 +88,11 @@ public class AroundTests
             string alpha = tv.Channel("Alpha", 0, "a.mkv:2023");
             File.WriteAllText(alpha, File.ReadAllText(alpha).Replace("{\"Number\"", "{\"Tags\":[\"News\"],\"Number\""));
             string abs = tv.Channel("Abs", 1, tv.Root + "b.mp4:1000");
-            Prefs(tv, "\"autoScreenshotWaitBeforeScreenshot\": 0.1, \"autoScreenshotWaitAfterScreenshot\": 0.1");
+            tv.Prefs("\"autoScreenshotWaitBeforeScreenshot\": 0.1, \"autoScreenshotWaitAfterScreenshot\": 0.1");
             tv.Start();
 
             tv.Run("press Debug1");
-            Assert.Contains("\"LogVlcToConsole\": true", SettingsFile(tv));
+            Assert.Contains("\"LogVlcToConsole\": true", tv.SettingsFile);
             tv.Run("press Debug3", "wait 0.2");
             Assert.True(tv.Logged("2 total channels."));
             tv.Run("press Debug6");
@@ -113,9 +106,9 @@ public class AroundTests
             Assert.NotEmpty(Directory.GetFiles(tv.Settings + "Screenshots", "Alpha *.png"));
 
             tv.Run("press Debug8", "press Debug8");
-            Assert.Contains("RootFolders", SettingsFile(tv));
+            Assert.Contains("RootFolders", tv.SettingsFile);
             tv.Run("press Debug8");
-            Assert.DoesNotContain("RootFolders", SettingsFile(tv));
+            Assert.DoesNotContain("RootFolders", tv.SettingsFile);
         }
     }
 
@@ -145,7 +138,7 @@ public class AroundTests
         {
             tv.Channel("Alpha", 0, "a.mkv:2023");
             tv.Channel("Beta", 1, "b.mp4:1000");
-            Prefs(tv, "\"WriteStatusJson\": true");
+            tv.Prefs("\"WriteStatusJson\": true");
             tv.Start();
             string status = File.ReadAllText(tv.Settings + "status.json");
             Assert.Contains(tv.Root + "a.mkv", status);
@@ -207,7 +200,7 @@ public class AroundTests
     {
         using (TV tv = new TV())
         {
-            Prefs(tv, "\"Enable3DOverlay\": true, \"Enable3DGui\": true");
+            tv.Prefs("\"Enable3DOverlay\": true, \"Enable3DGui\": true");
             tv.Start();
             FakeTVWorld world = TV.Find<FakeTVWorld>();
             Assert.Contains(world.Screens[0], TV.Tuner.screens);
@@ -254,7 +247,7 @@ public class AroundTests
         using (TV tv = new TV())
         {
             File.Delete(tv.Settings + "Timing.cf");
-            Prefs(tv, "\"overscanHorizontal\": 0.1, \"overscanVertical\": 0.05");
+            tv.Prefs("\"overscanHorizontal\": 0.1, \"overscanVertical\": 0.05");
             tv.Start();
             Assert.Contains("\"XCodeAuto\"", File.ReadAllText(tv.Settings + "Timing.cf"));
             tv.Run("");

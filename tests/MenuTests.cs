@@ -12,7 +12,7 @@ public class MenuTests
         using (TV tv = new TV())
         {
             tv.Channel("Alpha", 1, "a.mkv:2023");
-            File.WriteAllText(tv.Settings + "Settings.cf", "{\"RootFolders\": [\"" + tv.Root + "\"], \"MenuHideTime\": 1}");
+            tv.Prefs("\"MenuHideTime\": 1");
             tv.Start();
             tv.Run("press 1", "press enter");
             Menus menus = TV.Find<Menus>();

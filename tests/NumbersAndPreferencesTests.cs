@@ -14,7 +14,7 @@ public class NumbersAndPreferencesTests
 
     static JObject Prefs(TV tv)
     {
-        return JObject.Parse(File.ReadAllText(tv.Settings + "Settings.cf"));
+        return JObject.Parse(tv.SettingsFile);
     }
 
     static string[] Lines(TV tv)

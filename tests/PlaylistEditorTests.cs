@@ -11,7 +11,7 @@ public class PlaylistEditorTests
     static PlaylistEditor Open(TV tv, bool advanced, params string[] entries)
     {
         if (advanced)
-            File.WriteAllText(tv.Settings + "Settings.cf", "{\"RootFolders\": [\"" + tv.Root + "\"], \"AdvancedMenus\": true}");
+            tv.Prefs("\"AdvancedMenus\": true");
         tv.Channel("Alpha", 1, entries);
         tv.Start();
         PlaylistEditor editor = TV.Find<Menus>().playlistEditor.GetComponent<PlaylistEditor>();

@@ -6,11 +6,6 @@ using Xunit;
 // The rules the jobs rest on: safe numbers, reordering, InputLine's code kinds, code levels, time formats, menus, channel folders.
 public class RulesTests
 {
-    static void Keys(TV tv, string keys)
-    {
-        tv.Run(keys.Select(k => "press " + (k == 'X' ? "scramble" : k == '^' ? "up" : k == '>' ? "right" : k == '\n' ? "enter" : k.ToString())).ToArray());
-    }
-
     static string Numbers() => string.Join(",", TV.Channels.NumberedChannels.Select(c => c == null ? "-" : c.Name));
 
     [Fact]
@@ -66,16 +61,16 @@ public class RulesTests
             File.WriteAllText(secret, File.ReadAllText(secret).Replace("{\"Number\"", "{\"ScrambleCodeLevel\":1,\"Number\""));
             tv.Start();
 
-            Keys(tv, "^1\n"); // an arrow without X is ignored
+            tv.Keys("^1\n"); // an arrow without X is ignored
             Assert.Equal(1, TV.Tuner.currentChannelNumber);
             Assert.True(TV.Tuner.currentChannel.Scrambled);
-            Keys(tv, "X1234X"); // a late X submits
+            tv.Keys("X1234X"); // a late X submits
             Assert.False(TV.Tuner.currentChannel.Scrambled);
-            Keys(tv, "XX");
+            tv.Keys("XX");
             Assert.True(TV.Tuner.currentChannel.Scrambled);
 
             TV.Find<InputLine>().RequireXForArrows = false;
-            Keys(tv, ">0\n");
+            tv.Keys(">0\n");
             Assert.True(tv.Logged("Speed Dial Code: >0"));
             Assert.Equal(1, TV.Tuner.currentChannelNumber);
         }
@@ -136,7 +131,7 @@ public class RulesTests
         {
             Directory.CreateDirectory(tv.Root + "Channels/Sub");
             File.Move(tv.Channel("Deep", 0, "b.mp4:1000"), tv.Root + "Channels/Sub/Deep.tv");
-            File.WriteAllText(tv.Settings + "Settings.cf", "{\"RootFolders\": [\"" + tv.Root + "\"], \"ChannelFolders\": [\"Channels/\"]}");
+            tv.Prefs("\"ChannelFolders\": [\"Channels/\"]");
             tv.Start();
             Assert.False(TV.Channels.NamedChannels.ContainsKey("Deep"));
 

@@ -42,8 +42,7 @@ public class SettingsTests
     {
         using (TV tv = new TV())
         {
-            string cf = tv.Settings + "Settings.cf";
-            File.WriteAllText(cf, File.ReadAllText(cf).Replace("{", "{\"MainMetrics\": [\"08 File Name\", \"06 Clock\"],"));
+            tv.Prefs("\"MainMetrics\": [\"08 File Name\", \"06 Clock\"]");
             tv.Start();
             Assert.Equal(new List<string> { "08 File Name", "06 Clock" }, TV.Find<Metrics>().MainMetricNames);
             Assert.Equal(6, TV.Find<OverlayInterface>().aspectRatios.Count);

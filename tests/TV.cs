@@ -28,7 +28,7 @@ public sealed class TV : IDisposable
         Directory.CreateDirectory(Root + "Channels");
         File.Copy(Repo + "/tests/data/test.mkv", Root + "a.mkv");
         File.Copy(Repo + "/tests/data/blank.mp4", Root + "b.mp4");
-        File.WriteAllText(Settings + "Settings.cf", "{\"RootFolders\": [\"" + Root + "\"]}");
+        Prefs("");
         Directory.SetCurrentDirectory(Folder);
         Application.logMessageReceived += OnLog;
     }
@@ -42,6 +42,14 @@ public sealed class TV : IDisposable
         return path;
     }
 
+    // Settings.cf: the root folder, then more preferences as JSON members ("\"Key\": value, ...").
+    public void Prefs(string json)
+    {
+        File.WriteAllText(Settings + "Settings.cf", "{\"RootFolders\": [\"" + Root + "\"]" + (json == "" ? "" : ", " + json) + "}");
+    }
+
+    public string SettingsFile => File.ReadAllText(Settings + "Settings.cf");
+
     public TV Start()
     {
         FakeTVScene.Build();
@@ -54,6 +62,13 @@ public sealed class TV : IDisposable
     {
         foreach (string command in commands)
             Program.Run(command);
+    }
+
+    // Presses keys on the overlay: X = scramble, arrows as ^ v < >, \n = enter, digits as themselves.
+    public void Keys(string keys)
+    {
+        Run(keys.Select(k => "press " + (k == 'X' ? "scramble" : k == '^' ? "up" : k == 'v' ? "down"
+            : k == '<' ? "left" : k == '>' ? "right" : k == '\n' ? "enter" : k.ToString())).ToArray());
     }
 
     public void Answer(params string[] lines)

@@ -17,7 +17,7 @@ public class TagsAndMetricsTests
 
     static string Saved(TV tv, string key)
     {
-        return Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(tv.Settings + "Settings.cf"))[key]?.ToString();
+        return Newtonsoft.Json.Linq.JObject.Parse(tv.SettingsFile)[key]?.ToString();
     }
 
     [Fact]

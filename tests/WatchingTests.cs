@@ -6,13 +6,6 @@ using Xunit;
 // Watching (JOBS.md 1-9): keys pressed on the overlay, checked in the tuner, the .tv files and Settings.cf.
 public class WatchingTests
 {
-    // Types keys on the overlay: X = scramble, arrows as ^ v < >, \n = enter.
-    static void Keys(TV tv, string keys)
-    {
-        tv.Run(keys.Select(k => "press " + (k == 'X' ? "scramble" : k == '^' ? "up" : k == 'v' ? "down"
-            : k == '<' ? "left" : k == '>' ? "right" : k == '\n' ? "enter" : k.ToString())).ToArray());
-    }
-
     static void Set(string tvFile, string json)
     {
         string text = File.ReadAllText(tvFile);
@@ -30,11 +23,6 @@ public class WatchingTests
         return tv.Log.Last(line => line.StartsWith("PlayChannel: ")).Substring(13);
     }
 
-    static string SettingsFile(TV tv)
-    {
-        return File.ReadAllText(tv.Settings + "Settings.cf");
-    }
-
     [Fact]
     public void StartScansRootsRenumbersClashAndTunesSavedNumberLive()
     {
@@ -44,7 +32,7 @@ public class WatchingTests
             Directory.CreateDirectory(tv.Root + "Channels/Sub");
             File.Move(tv.Channel("Beta", 1, "b.mp4:1000"), tv.Root + "Channels/Sub/Beta.tv");
             string top = tv.Channel("Top", 3, "a.mkv:2023");
-            File.WriteAllText(tv.Settings + "Settings.cf", "{\"RootFolders\": [\"" + tv.Root + "\"], \"CurrentChannelNumber\": 3}");
+            tv.Prefs("\"CurrentChannelNumber\": 3");
             Live(top, 700);
             File.Move(top, tv.Root + "Top.tv");
             tv.Start();
@@ -61,7 +49,7 @@ public class WatchingTests
             Assert.Equal(new[] { "Alpha", "Beta" }, new[] { moved.Name, TV.Channels.NumberedChannels[1].Name }.OrderBy(n => n));
             Assert.Equal(0, Channels.LoadFromTvFile(moved.WindowsPath).Number);
 
-            Keys(tv, "5\n");
+            tv.Keys("5\n");
             Assert.True(TV.Tuner.currentChannel.Static);
         }
     }
@@ -74,7 +62,7 @@ public class WatchingTests
             tv.Channel("Beta", 12, "b.mp4:1000");
             tv.Start();
 
-            Keys(tv, "12");
+            tv.Keys("12");
             tv.Run("wait 1.7"); // the submit at 1.1 s of game time, which may lag behind under load
             Assert.Equal("Beta", TV.Tuner.currentChannel.Name);
             string[] screen = tv.Screen().Split('\n');
@@ -92,7 +80,7 @@ public class WatchingTests
             Set(tv.Channel("Secret", 2, "a.mkv:2023"), "\"ScrambleCodeLevel\":1");
             tv.Start();
 
-            Keys(tv, "2\n");
+            tv.Keys("2\n");
             tv.Run("press guide");
             string guide = tv.Screen();
             Assert.Contains("02 ??????", guide);
@@ -100,15 +88,15 @@ public class WatchingTests
             Assert.Equal("Static", Playing(tv));
 
             tv.Run("press guide");
-            Keys(tv, "X1234\n");
+            tv.Keys("X1234\n");
             Assert.Equal("Secret", Playing(tv));
-            Keys(tv, "X\n");
+            tv.Keys("X\n");
             Assert.Equal("Static", Playing(tv));
 
             tv.Run("press editPreferences");
             Assert.DoesNotContain("[Codes]", tv.Screen());
             tv.Run("press editPreferences");
-            Keys(tv, "X1337\n");
+            tv.Keys("X1337\n");
             tv.Run("press editPreferences");
             Assert.Contains("[Codes]", tv.Screen());
             tv.Run("press editChannel");
@@ -122,8 +110,8 @@ public class WatchingTests
         using (TV tv = new TV())
         {
             tv.Start();
-            Keys(tv, "X^^vv<><>\n");
-            Assert.Contains("\"AdvancedMenus\": true", SettingsFile(tv));
+            tv.Keys("X^^vv<><>\n");
+            Assert.Contains("\"AdvancedMenus\": true", tv.SettingsFile);
         }
     }
 
@@ -152,8 +140,8 @@ public class WatchingTests
             tv.Run("axis volume -10");
             Host.Release("bodgeVolume");
 
-            Assert.Contains("\"Volume\": 105.0", SettingsFile(tv));
-            Assert.Contains("\"Mute\": true", SettingsFile(tv));
+            Assert.Contains("\"Volume\": 105.0", tv.SettingsFile);
+            Assert.Contains("\"Mute\": true", tv.SettingsFile);
             Assert.Equal(90f, Channels.LoadFromTvFile(alpha).VolumePercent);
 
             Host.Reset();
@@ -178,9 +166,9 @@ public class WatchingTests
             Assert.Equal(new Vector2(4, 3), saved.AspectRatio);
             Assert.Equal(FitMode.STRETCH, saved.FitMode);
 
-            Keys(tv, "1\n");
+            tv.Keys("1\n");
             Assert.Equal(2f, Shader.GetGlobalFloat("Fit"));
-            Keys(tv, "0\n");
+            tv.Keys("0\n");
             Assert.Equal(4f, Shader.GetGlobalFloat("Fit"));
 
             tv.Run("press letterbox");
