@@ -125,10 +125,10 @@ public static class FakeTVScene
         numbersEditor.buttonList = List(menus.numbersEditor);
         numbersEditor.channelSwitch = channelSwitch;
         numbersEditor.clickyNumberedChannelsList = Add<ClickyNumbersEditor>(menus.numbersEditor, "Numbered");
-        SetupList(numbersEditor.clickyNumberedChannelsList, GuideRow(), 20);
+        SetupList(numbersEditor.clickyNumberedChannelsList, GuideRow("Select"), 20);
         numbersEditor.clickyUnlistedChannelsList = Add<ClickyNumbersEditor>(menus.numbersEditor, "Unlisted");
         numbersEditor.clickyUnlistedChannelsList.ShowUnlisted = true;
-        SetupList(numbersEditor.clickyUnlistedChannelsList, GuideRow(), 10);
+        SetupList(numbersEditor.clickyUnlistedChannelsList, GuideRow("Select"), 10);
 
         menus.prefencesEditor = Page(menuObject, "Preferences");
         PreferencesEditor preferences = menus.prefencesEditor.AddComponent<PreferencesEditor>();
@@ -170,7 +170,7 @@ public static class FakeTVScene
 
         GameObject guideObject = Make("Guide", menuObject.transform);
         menus.guide = guideObject.AddComponent<TVGuide>();
-        SetupList(menus.guide, GuideRow(), 10);
+        SetupList(menus.guide, GuideRow("PlayChannel"), 10);
 
         // The on-screen log.
         GameObject console = Inactive("Console");
@@ -265,9 +265,10 @@ public static class FakeTVScene
         return row;
     }
 
-    static TVGuideEntry GuideRow()
+    // The guide's rows play their channel; the numbers editor's rows only select.
+    static TVGuideEntry GuideRow(string clickMethod)
     {
-        TVGuideEntry row = Row<TVGuideEntry>("GuideRow", "PlayChannel");
+        TVGuideEntry row = Row<TVGuideEntry>("GuideRow", clickMethod);
         row.Text = Text(row.gameObject, "Label");
         row.SelectionIndicator = Text(row.gameObject, "Selected", ">").gameObject;
         return row;

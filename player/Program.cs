@@ -103,7 +103,8 @@ public static class Program
                 Frame();
                 break;
             case "click":
-                Button button = Visible<Button>().FirstOrDefault(b => b.enabled && Label(b) == rest);
+                List<Button> buttons = Visible<Button>().Where(b => b.enabled).ToList();
+                Button button = buttons.FirstOrDefault(b => Label(b) == rest) ?? buttons.FirstOrDefault(b => b.name == rest);
                 if (button == null)
                     Console.WriteLine("No button: " + rest);
                 else
@@ -173,10 +174,13 @@ public static class Program
         return Walk().SelectMany(o => o.GetComponents<T>());
     }
 
-    // A button's label: its own text, or for a bare button (a row's big button) the first text of its row.
+    // A button's label: its own text, its object's name while that text is hidden,
+    // or for a bare button (a row's big button) the first text of its row.
     static string Label(Button button)
     {
         TextMeshProUGUI text = button.GetComponentInChildren<TextMeshProUGUI>();
+        if (text == null && button.GetComponentInChildren<TextMeshProUGUI>(true) != null)
+            return button.name;
         if (text == null && button.transform.parent != null)
             text = button.transform.parent.GetComponentInChildren<TextMeshProUGUI>();
         return text == null ? "" : text.text;

@@ -43,9 +43,9 @@ public class Channel
 
     public static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); } }
 
-    public bool Scrambled { get { return !ScrambleCodes.TestCodeLevel(ScrambleCodeLevel); } }
+    public bool Scrambled { get { return ScrambleCodeLevel != 0; } }
 
-    public bool Playable { get { return !Scrambled; } }
+    public bool Playable { get { return ScrambleCodes.TestCodeLevel(ScrambleCodeLevel); } }
 
     public long TotalLength
     {

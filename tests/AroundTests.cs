@@ -254,12 +254,11 @@ public class AroundTests
             Assert.Equal(new Vector2(0.1f, 0.05f) * new Vector2(Screen.width, Screen.height), TV.Find<OverscanGUI>().GetComponent<RectTransform>().offsetMin);
 
             tv.Run("press menu");
-            BuildNumberDisplay build = TV.Find<BuildNumberDisplay>();
-            TextMeshProUGUI text = build.GetComponentInChildren<TextMeshProUGUI>(true);
-            Assert.False(text.gameObject.activeSelf);
-            build.GetComponent<Button>().onClick.Invoke();
-            Assert.True(text.gameObject.activeSelf);
-            Assert.Contains("1.0", text.text);
+            Assert.Contains("[Build]", tv.Screen());
+            tv.Run("click Build");
+            Assert.Contains("1.0</align></size>\nFakeTV on the console player.]", tv.Screen());
+            tv.Run("click Build");
+            Assert.Contains("[Build]", tv.Screen());
 
             tv.Answer(tv.Root);
             tv.Run("send FakeTVSettings UpdateChannelRoot");

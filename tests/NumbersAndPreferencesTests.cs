@@ -35,15 +35,16 @@ public class NumbersAndPreferencesTests
         return tv;
     }
 
-    // Clicking rows multi-selects them (a click on a selected row plays it).
+    // Clicking rows multi-selects them; a click on a selected row deselects it and plays nothing.
     [Fact]
     public void UnlistRelistEditAndPlaySelectedRows()
     {
         using (TV tv = Start("editNumbers"))
         {
-            tv.Run("click 02 Beta", "click 03 Gamma", "click Unlist");
-            Assert.True(Load(tv, "Beta").Unlisted && Load(tv, "Gamma").Unlisted);
-            Assert.Contains("[Gamma]", Lines(tv));
+            tv.Run("click 01 Alpha", "click 02 Beta", "click 01 Alpha", "click Unlist");
+            Assert.Equal(("Alpha", MenuPage.NUMBERS), (TV.Tuner.currentChannel.Name, Menus.CurrentPage));
+            Assert.Equal((false, true), (Load(tv, "Alpha").Unlisted, Load(tv, "Beta").Unlisted));
+            Assert.Contains("[Beta]", Lines(tv));
             Assert.Contains("[02]", Lines(tv));
 
             tv.Run("click Delta", "click Beta", "click Relist");

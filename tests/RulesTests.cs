@@ -63,11 +63,11 @@ public class RulesTests
 
             tv.Keys("^1\n"); // an arrow without X is ignored
             Assert.Equal(1, TV.Tuner.currentChannelNumber);
-            Assert.True(TV.Tuner.currentChannel.Scrambled);
+            Assert.Equal("Static", tv.Playing());
             tv.Keys("X1234X"); // a late X submits
-            Assert.False(TV.Tuner.currentChannel.Scrambled);
+            Assert.Equal("Secret", tv.Playing());
             tv.Keys("XX");
-            Assert.True(TV.Tuner.currentChannel.Scrambled);
+            Assert.Equal("Static", tv.Playing());
 
             TV.Find<InputLine>().RequireXForArrows = false;
             tv.Keys(">0\n");

@@ -89,6 +89,12 @@ public sealed class TV : IDisposable
     public static FakeTVTuner Tuner => Find<FakeTVTuner>();
     public static Channels Channels => Find<Channels>();
 
+    // The channel the tuner last played ("Static" for the static channel).
+    public string Playing()
+    {
+        return Log.Last(line => line.StartsWith("PlayChannel: ")).Substring(13);
+    }
+
     public bool Logged(string text)
     {
         return Log.Any(line => line.Contains(text));

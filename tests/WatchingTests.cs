@@ -18,11 +18,6 @@ public class WatchingTests
         Set(tvFile, "\"TimeCreated\":" + (Channel.Now - ms));
     }
 
-    static string Playing(TV tv)
-    {
-        return tv.Log.Last(line => line.StartsWith("PlayChannel: ")).Substring(13);
-    }
-
     [Fact]
     public void StartScansRootsRenumbersClashAndTunesSavedNumberLive()
     {
@@ -85,13 +80,15 @@ public class WatchingTests
             string guide = tv.Screen();
             Assert.Contains("02 ??????", guide);
             Assert.DoesNotContain("Secret", guide);
-            Assert.Equal("Static", Playing(tv));
+            Assert.Equal("Static", tv.Playing());
 
             tv.Run("press guide");
+            tv.Keys("X9999\n");
+            Assert.Equal("Static", tv.Playing());
             tv.Keys("X1234\n");
-            Assert.Equal("Secret", Playing(tv));
+            Assert.Equal("Secret", tv.Playing());
             tv.Keys("X\n");
-            Assert.Equal("Static", Playing(tv));
+            Assert.Equal("Static", tv.Playing());
 
             tv.Run("press editPreferences");
             Assert.DoesNotContain("[Codes]", tv.Screen());

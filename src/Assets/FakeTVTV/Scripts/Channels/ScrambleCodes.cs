@@ -109,12 +109,11 @@ public class ScrambleCodes : MonoBehaviour
         Debug.Log("UNSCRAMBLE");
         code = code.TrimStart('X');
         code = code.TrimEnd('X');
-        bool scrambled = current.tuner.currentChannel.Scrambled;
         if (!current.codes.Contains(code))
         {
             current.codes.Add(code);
         }
-        if (scrambled)
+        if (current.tuner.currentChannel.Scrambled)
         {
             current.tuner.SwitchChannel();
         }
