@@ -31,10 +31,6 @@ public class Channel
 
     public void AfterLoadFromJSON()
     {
-        if (Tags == null)
-            Tags = new List<string>();
-        if (playlist == null)
-            playlist = new List<PlaylistEntry>();
         foreach (PlaylistEntry entry in playlist)
             entry.channel = this;
     }
@@ -163,7 +159,7 @@ public class Channel
     public bool Rename()
     {
         string path = FileBrowser.SaveFilePanel("Rename Channel", Path.GetDirectoryName(WindowsPath), Name, "tv");
-        if (string.IsNullOrWhiteSpace(path) || Path.GetFullPath(path) == Path.GetFullPath(WindowsPath))
+        if (string.IsNullOrWhiteSpace(path))
             return false;
 
         string oldPath = WindowsPath;

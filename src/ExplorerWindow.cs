@@ -1,4 +1,3 @@
-using System;
 using System.Diagnostics;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
@@ -14,15 +13,8 @@ public static class ExplorerWindow
 			path = path.Replace('/', '\\');
 
 		Debug.Log("Opening " + path);
-		try
-		{
-			ProcessStartInfo info = new ProcessStartInfo(program, "\"" + path + "\"");
-			info.UseShellExecute = false;
-			Process.Start(info);
-		}
-		catch (Exception e)
-		{
-			Debug.LogError("Could not open " + path + " with " + program + ": " + e.Message);
-		}
+		ProcessStartInfo info = new ProcessStartInfo(program, "\"" + path + "\"");
+		info.UseShellExecute = false;
+		Process.Start(info);
 	}
 }

@@ -30,7 +30,7 @@ public static class FileBrowser
 	public static string OpenFolder(string title, string folder)
 	{
 		string[] paths = OpenFolderPanel(title, folder, false);
-		if (paths == null || paths.Length == 0 || string.IsNullOrEmpty(paths[0]))
+		if (paths.Length == 0 || string.IsNullOrEmpty(paths[0]))
 			return null;
 		return paths[0];
 	}

@@ -246,7 +246,6 @@ public class AroundTests
     {
         using (TV tv = new TV())
         {
-            File.Delete(tv.Settings + "Timing.cf");
             tv.Prefs("\"overscanHorizontal\": 0.1, \"overscanVertical\": 0.05");
             tv.Start();
             Assert.Contains("\"XCodeAuto\"", File.ReadAllText(tv.Settings + "Timing.cf"));

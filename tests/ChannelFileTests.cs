@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -103,21 +102,11 @@ public class ChannelFileTests
     [Fact]
     public void ExplorerAndVlcOpenTheFolderAndTheVideo()
     {
-        string path = Environment.GetEnvironmentVariable("PATH");
-        Environment.SetEnvironmentVariable("PATH", TV.Repo + "/stubs:" + path);
-        try
+        using (TV tv = Alpha())
         {
-            using (TV tv = Alpha())
-            {
-                tv.Run("press explorer", "press vlc");
-                Assert.True(tv.Logged("Opening " + tv.Root.TrimEnd('/')));
-                Assert.True(tv.Logged("Opening " + tv.Root + "a.mkv"));
-                Assert.False(tv.Logged("Could not open"));
-            }
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("PATH", path);
+            tv.Run("press explorer", "press vlc");
+            Assert.True(tv.Logged("Opening " + tv.Root.TrimEnd('/')));
+            Assert.True(tv.Logged("Opening " + tv.Root + "a.mkv"));
         }
     }
 

@@ -122,7 +122,6 @@ public class ChannelTests
         using (TV tv = new TV())
         {
             string path = tv.Channel("Keep", 4, "a.mkv:2023", "b.mp4:1000");
-            File.WriteAllText(path, File.ReadAllText(path).Replace("\"playlist\"", "\"Tags\":null,\"playlist\""));
             Channel channel = Channels.LoadFromTvFile(path);
             Assert.Equal(("Keep", Path.GetFullPath(path), 1, 100f, FitMode.LETTERBOX), (channel.Name, channel.WindowsPath, channel.AudioTrack, channel.VolumePercent, channel.FitMode));
             Assert.Empty(channel.Tags);

@@ -21,13 +21,19 @@ public sealed class TV : IDisposable
     public readonly List<string> Log = new List<string>();
     readonly string oldFolder = Directory.GetCurrentDirectory();
 
+    // Folders and files are opened with the xdg-open stand-in, as the README starts the player.
+    static TV()
+    {
+        Environment.SetEnvironmentVariable("PATH", Repo + "/stubs:" + Environment.GetEnvironmentVariable("PATH"));
+    }
+
     public TV()
     {
         Host.Reset();
         Copy(Repo + "/Settings", Settings);
         Directory.CreateDirectory(Root + "Channels");
         File.Copy(Repo + "/tests/data/test.mkv", Root + "a.mkv");
-        File.Copy(Repo + "/tests/data/blank.mp4", Root + "b.mp4");
+        File.Copy(Repo + "/Settings/Static/Static.mp4", Root + "b.mp4");
         Prefs("");
         Directory.SetCurrentDirectory(Folder);
         Application.logMessageReceived += OnLog;

@@ -1,4 +1,4 @@
-// Stand-in for the Windows Input Simulator's key codes (a few of Windows' virtual-key values).
+// Stand-in for the Windows Input Simulator's key codes (no values: nothing here presses keys).
 namespace WindowsInput.Native
 {
 	public enum VirtualKeyCode

@@ -4,13 +4,13 @@ using UnityEngine;
 // Arrow codes typed on the InputLine (after X) flip a PPrefs switch.
 public static class CheatCodes
 {
+    static readonly Dictionary<string, string> table = new Dictionary<string, string>
+    {
+        { "^^vv<><>", "AdvancedMenus" }
+    };
+
     public static void HandleCheatCode(string code)
     {
-        Dictionary<string, string> table = PPrefs.GetJSON<Dictionary<string, string>>("CheatCodes", new Dictionary<string, string>
-        {
-            { "^^vv<><>", "AdvancedMenus" }
-        });
-
         string arrows = code.TrimStart('X');
         string switchName;
         if (table.TryGetValue(arrows, out switchName))

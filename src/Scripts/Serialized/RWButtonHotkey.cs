@@ -15,9 +15,6 @@ public class RWButtonHotkey : MonoBehaviour
 
     void Update()
     {
-        if (string.IsNullOrEmpty(ControlName))
-            return;
-
         if (RW.Input.GetButtonDown(ControlName) && button.gameObject.activeInHierarchy && button.enabled && button.interactable)
         {
             button.onClick.Invoke();
