@@ -181,7 +181,7 @@ public class OverlayInterface : MonoBehaviour {
 		}
 
 		if(RW.Input.GetButtonDown("freeAspect")){
-			AspectRatio aspect = NextAspectRatio();
+			AspectRatio aspect = new AspectRatio();
 			SetAspectRatio(aspect);
 		}
 
@@ -295,8 +295,10 @@ public class OverlayInterface : MonoBehaviour {
 			}
 		}
 
-		if(aspectRatios.Count > 0)
+		if(aspectRatios.Count > 0){
+			aspectRatio = aspectRatios[0];
 			return aspectRatios[0];
+		}
 
 		return new AspectRatio();
 	}

@@ -167,7 +167,9 @@ public class NumbersAndPreferencesTests
     {
         using (TV tv = Start("editPreferences"))
         {
-            tv.Run("click Graphics", "click Fullscreen - Native", "type 1 2");
+            tv.Run("click Graphics", "click Fullscreen - Native", "type 1 ");
+            Assert.Contains("<1: >", Lines(tv)); // cleared to type a new value
+            tv.Run("type 1 2");
             Assert.Equal((1, 2), ((int)Prefs(tv)["fullscreenMode"], (int)Prefs(tv)["fullscreenDownscale"]));
             tv.Run("click Fullscreen - Performance", "type 1 800", "type 2 tall");
             Assert.Equal((2, 800, 480), ((int)Prefs(tv)["fullscreenMode"], (int)Prefs(tv)["fullscreenWidth"], (int)Prefs(tv)["fullscreenHeight"]));

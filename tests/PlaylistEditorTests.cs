@@ -100,18 +100,18 @@ public class PlaylistEditorTests
         using (TV tv = new TV())
         {
             File.Copy(tv.Root + "b.mp4", tv.Root + "c#.mp4");
-            PlaylistEditor editor = Open(tv, false, "a.mkv:2023");
+            PlaylistEditor editor = Open(tv, false, "a.mkv:2023", "x#.mp4:1000");
 
             tv.Answer(tv.Root + "b.mp4");
             tv.Run("click Import");
-            Assert.Equal(new[] { "a.mkv", "b.mp4" }, Saved(tv));
+            Assert.Equal(new[] { "a.mkv", "x#.mp4", "b.mp4" }, Saved(tv));
             tv.Answer(tv.Root);
             tv.Run("click Import Dir");
-            Assert.Equal(new[] { "a.mkv", "b.mp4", "a.mkv", "b.mp4", "c#.mp4" }, Saved(tv));
+            Assert.Equal(new[] { "a.mkv", "x#.mp4", "b.mp4", "a.mkv", "b.mp4", "c#.mp4" }, Saved(tv));
 
             tv.Run("click Strip Symbols");
             Assert.True(File.Exists(tv.Root + "cHashtag.mp4"));
-            Assert.Equal("cHashtag.mp4", Rows(editor)[4]);
+            Assert.Equal(("x#.mp4", "cHashtag.mp4"), (Rows(editor)[1], Rows(editor)[5])); // a missing file keeps its path
 
             PlaylistEntry first = editor.clickyPlaylistEditor.Data[0].Entry;
             tv.Run("click a.mkv", "click Get Data");
@@ -142,9 +142,11 @@ public class PlaylistEditorTests
             Assert.Equal(new[] { "b.mp4", "c.mp4", "a.mkv", "d.mp4" }, Rows(editor));
             tv.Run("click Reorder", "drag d.mp4 b.mp4");
             Assert.Equal(new[] { "d.mp4", "b.mp4", "c.mp4", "a.mkv" }, Rows(editor));
+            tv.Run("drag b.mp4 a.mkv"); // downwards too, a row takes the place of the one it is dropped on
+            Assert.Equal(new[] { "d.mp4", "c.mp4", "b.mp4", "a.mkv" }, Rows(editor));
 
             tv.Run("press editChannel");
-            Assert.Equal(new[] { "d.mp4", "b.mp4", "c.mp4", "a.mkv" }, Saved(tv));
+            Assert.Equal(new[] { "d.mp4", "c.mp4", "b.mp4", "a.mkv" }, Saved(tv));
         }
     }
 

@@ -168,6 +168,9 @@ public class WatchingTests
             tv.Keys("0\n");
             Assert.Equal(4f, Shader.GetGlobalFloat("Fit"));
 
+            tv.Run("press freeAspect");
+            Assert.Equal(Vector2.zero, Channels.LoadFromTvFile(alpha).AspectRatio);
+
             tv.Run("press letterbox");
             Assert.Contains("Letterbox", tv.Screen());
             Assert.Equal(FitMode.LETTERBOX, Channels.LoadFromTvFile(alpha).FitMode);

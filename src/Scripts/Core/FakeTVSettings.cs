@@ -24,7 +24,10 @@ public class FakeTVSettings : MonoBehaviour
 	// Change the path to the channels root based on FileBrowser
 	public static void UpdateChannelRoot()
     {
-		ChannelsRoot = FileBrowser.OpenFolderPanel( "Locate Channels Folder", ChannelsRoot, false)[0] + "\\";
+		string[] folders = FileBrowser.OpenFolderPanel( "Locate Channels Folder", ChannelsRoot, false);
+		if (folders.Length == 0)
+			return;
+		ChannelsRoot = folders[0] + "\\";
 		PlayerPrefs.SetString("ChannelsRoot", ChannelsRoot);
 		PlayerPrefs.Save();
     }
@@ -52,7 +55,10 @@ public class FakeTVSettings : MonoBehaviour
 			}
 		}
 		if (aspectRatios.Count > 0)
+		{
+			aspectRatio = aspectRatios[0];
 			return aspectRatios[0];
+		}
 		return Vector2.zero;
 	}
 }

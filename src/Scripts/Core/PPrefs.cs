@@ -25,7 +25,7 @@ public static class PPrefs
 		loadedPath = path;
 		values = new JObject();
 		if (System.IO.File.Exists(path))
-			values = JsonConvert.DeserializeObject<JObject>(Serializer.ReadTextFile(path), Serializer.Settings);
+			values = JsonConvert.DeserializeObject<JObject>(Serializer.ReadTextFile(path), Serializer.Settings) ?? values;
 	}
 
 	static T Get<T>(string key, T defaultValue)

@@ -100,9 +100,11 @@ public class PlaylistEditor : MonoBehaviour
         bool advanced = PPrefs.GetBool("AdvancedMenus");
 
         AddButton("Debug", () => {
-            string searchDirectory = GetEntry(0).WindowsDirectory;
+            string searchDirectory = GetEntry(0)?.WindowsDirectory;
             Debug.Log("Dir: " + searchDirectory);
-            searchDirectory = FileBrowser.OpenFolderPanel("Import Directory", searchDirectory, false)[0];
+            searchDirectory = FileBrowser.OpenFolder("Import Directory", searchDirectory);
+            if (searchDirectory == null)
+                return;
             Debug.Log("Dir Now: " + searchDirectory);
             string[] extensions = Paths.Extensions[0].Extensions;
             List<string> paths = new List<string>();
@@ -137,8 +139,10 @@ public class PlaylistEditor : MonoBehaviour
 
         AddButton("SmartFix", () =>
         {
-            string searchDirectory = GetEntry(0).WindowsDirectory;
+            string searchDirectory = GetEntry(0)?.WindowsDirectory;
             Debug.Log("Dir: " + searchDirectory);
+            if (searchDirectory == null)
+                return;
             clickyPlaylistEditor.Data.Clear();
             PushToChannel();
             channel.ImportDirectory(searchDirectory, true);
@@ -297,6 +301,7 @@ public class PlaylistEditor : MonoBehaviour
                     }
                     catch (Exception ex)
                     {
+                        GetEntry(i).Path = oldPath; // the file kept its name
                         Debug.Log(ex.Message + ex.Data + ex.StackTrace + ex.GetType());
                     }
                 }

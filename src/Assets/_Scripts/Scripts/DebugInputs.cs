@@ -97,11 +97,13 @@ public class DebugInputs : MonoBehaviour
 
 			var paths1 = FileBrowser.OpenFilePanel("Open Channel", FindObjectOfType<Channels>().GetChannelsFolder(), "tv", false);
 			var paths2 = FileBrowser.OpenFilePanel("Open Channel 2", "", extensions, true);
+			if (paths1.Length == 0 || paths2.Length == 0)
+				return;
 
 			Channel channel1 = Serializer.DeserializeFromString<Channel>(System.IO.File.ReadAllText(paths1[0]));
 			Channel channel2 = Serializer.DeserializeFromString<Channel>(System.IO.File.ReadAllText(paths2[0]));
 
-			int length = channel1.playlist.Count;
+			int length = Mathf.Min(channel1.playlist.Count, channel2.playlist.Count);
 
 			if (channel1.playlist.Count != channel2.playlist.Count)
 			{
@@ -233,6 +235,8 @@ public class DebugInputs : MonoBehaviour
 		FakeTVTuner tuner = FindObjectOfType<FakeTVTuner>();
 
 		string path = FileBrowser.SaveFilePanel("Export Audio Track List", "", "audiotracks", "csv");
+		if (path == "")
+			return;
 
 
 		System.IO.StreamWriter writer;
@@ -265,6 +269,7 @@ public class DebugInputs : MonoBehaviour
 
 		writer.WriteLine();
 		writer.Flush();
+		writer.Close();
 	}
 
 	IEnumerator CycleThroughChannelsForAudioDataCOR()
@@ -278,6 +283,8 @@ public class DebugInputs : MonoBehaviour
 		Channels allChannels = FindObjectOfType<Channels>();
 
 		string path = FileBrowser.SaveFilePanel("Export Audio Track List", "", "audiotracks", "csv");
+		if (path == "")
+			yield break;
 
 
 		System.IO.StreamWriter writer;
@@ -322,6 +329,7 @@ public class DebugInputs : MonoBehaviour
 
 			yield return new WaitForSeconds(next);
 		}
+		writer.Close();
 	}
 
 	// THE ULTIMATE METRICS

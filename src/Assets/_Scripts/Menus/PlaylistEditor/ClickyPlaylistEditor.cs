@@ -57,6 +57,7 @@ public class ClickyPlaylistEditor : MultiSelectableClickyList<PlaylistEntryWrapp
 		if (moving.Count == 0) { return; }
 
 		int index = target.Target != null ? Data.IndexOf(target.Target) : Data.Count;
+		index -= Data.GetRange(0, index).FindAll(moving.Contains).Count; // rows above the target move out
 		Data.RemoveAll(moving.Contains);
 		Data.InsertRange(Mathf.Min(index, Data.Count), moving);
 		Regenerate();

@@ -7,6 +7,7 @@ using RW;
 public class TVGuide : SelectableClickyList<TVGuideChannelWrapper, TVGuideEntry>
 {
 	private FakeTVTuner tuner;
+	private System.Action onScanForChannels;
 	public bool IsOpen;
 	const float targetPercent = 0.33f;
 
@@ -30,11 +31,16 @@ public class TVGuide : SelectableClickyList<TVGuideChannelWrapper, TVGuideEntry>
 		UpdateList();
 		Regenerate();
 
-		Channels.OnScanForChannels += () =>
+		Channels.OnScanForChannels += onScanForChannels = () =>
 		{
 			UpdateList();
 			Regenerate();
 		};
+	}
+
+	private void OnDestroy()
+	{
+		Channels.OnScanForChannels -= onScanForChannels;
 	}
 
 	protected override void Update()

@@ -97,7 +97,7 @@ public class ChannelPathEditor : MonoBehaviour
 
         ChannelPathEditorField newpath = AddPath();
         group.Add(newpath);
-        newpath.Init("?/",
+        newpath.Init("",
             () => { EditField(newpath); },
             () => { AbsoluteRootedField(newpath); },
             () => { DeepShallowField(newpath); },

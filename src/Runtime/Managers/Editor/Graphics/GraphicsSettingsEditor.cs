@@ -97,7 +97,8 @@ public class GraphicsSettingsEditor : MonoBehaviour
         }
         catch
         {
-            input.text = defaultValue.ToString();
+            if (input.text != "") // cleared to type a new value
+                input.text = defaultValue.ToString();
         }
         PPrefs.SetInt(playerPrefsKey, result);
         PPrefs.Save();

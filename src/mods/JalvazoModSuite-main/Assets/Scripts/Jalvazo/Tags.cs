@@ -162,10 +162,10 @@ public class Tags : MonoBehaviour
         }
         allTags.Remove(tag);
 
-        //Reset to another existing tag if the current tag was deleted
-        if (currentTag == tag && allTags.Count > 0)
+        //Reset to another existing tag (or to none) if the current tag was deleted
+        if (currentTag == tag)
         {
-            SelectTag(allTags[0]);
+            SelectTag(allTags.Count > 0 ? allTags[0] : "");
         }
     }
 

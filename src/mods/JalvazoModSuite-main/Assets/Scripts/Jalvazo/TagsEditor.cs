@@ -120,7 +120,10 @@ public class TagsEditor : MonoBehaviour
         TagsEditorField p = AddTag();
         group.Add(p);
 
-        string newTag = "TAG " + group.Count;
+        int number = group.Count;
+        while (Tags.AllTags.Contains("TAG " + number))
+            number++;
+        string newTag = "TAG " + number;
         tags.AddTag(newTag);
         p.Init(newTag, () =>
         {
