@@ -301,10 +301,10 @@ public static class FakeTVScene
         return field;
     }
 
-    // A button without a label of its own, covering its row (the row's text is its label).
+    // A button without a label of its own, covering its row (the row's text is its label); its Image takes the clicks.
     static Button BareButton(GameObject parent)
     {
-        return Add<Button>(parent, "BigButton");
+        return Add<Image>(parent, "BigButton").gameObject.AddComponent<Button>();
     }
 
     static TagsEditorField TagsFieldPrefab()

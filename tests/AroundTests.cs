@@ -20,6 +20,9 @@ public class AroundTests
             tv.Channel("Alpha", 0, "a.mkv:2023");
             tv.Prefs("\"fullscreenMode\": 1, \"fullscreenDownscale\": 2");
             tv.Start();
+            Screen.SetResolution(800, 600, false); // the user resizes the window
+            tv.Run("");
+            Assert.Equal(2, tv.Log.Count(l => l == "ResizeEvent"));
             tv.Run("press fullscreen");
             Assert.True(Screen.fullScreen);
             Assert.Equal(960, Screen.width);
@@ -212,6 +215,11 @@ public class AroundTests
             Assert.True(room.fieldOfView < fov);
             tv.Run("hold cameraZoomOut 0.3");
             Assert.True(room.fieldOfView > fov);
+
+            Host.Reset(); // a restart: only the new room hears the camera settings
+            tv.Log.Clear();
+            tv.Start();
+            Assert.Single(tv.Log, l => l.EndsWith("FakeTVWorld.OnCameraSettingsChanged()"));
         }
     }
 

@@ -126,6 +126,15 @@ public class ChannelFileTests
             Channel exported = Channels.LoadFromTvFile(export + "/Channels/Alpha.tv");
             Assert.Equal(new[] { "Alpha/Alpha 1.mkv", "Alpha/Alpha 2.mp4" }, exported.playlist.Select(e => e.Path));
             Assert.All(exported.playlist, e => Assert.Equal(PathType.ROOTED, e.PathType));
+
+            // A different file already holds a name: it stays, and the entry keeps the original video.
+            File.WriteAllText(export + "/Alpha/Alpha 2.mp4", "other");
+            tv.Answer(export);
+            tv.Run("press exportChannel");
+            for (int i = 0; i < 50 && tv.Log.Count(l => l.Contains("Finished Export!")) < 2; i++)
+                tv.Run("wait 0.1");
+            Assert.Equal("other", File.ReadAllText(export + "/Alpha/Alpha 2.mp4"));
+            Assert.Equal(tv.Root + "b.mp4", Channels.LoadFromTvFile(export + "/Channels/Alpha.tv").playlist[1].Path);
         }
     }
 }

@@ -38,6 +38,7 @@ public class RulesTests
         {
             foreach (string name in new[] { "A", "B", "C", "D" })
                 tv.Channel(name, name[0] - 'A', "b.mp4:1000");
+            tv.Channel("E", -1, "b.mp4:1000");
             tv.Start();
             Channels channels = TV.Channels;
             Channel Named(string name) => channels.NamedChannels[name];
@@ -48,6 +49,9 @@ public class RulesTests
             Assert.Equal("C,D,A,B,-", Numbers());
             foreach (Channel c in channels.NumberedChannels.Where(c => c != null))
                 Assert.Equal(c.Number, Channels.LoadFromTvFile(c.WindowsPath).Number);
+
+            channels.UnlistChannels(new List<Channel> { Named("E") }); // already unlisted, number -1
+            Assert.Equal("C,D,A,B,-", Numbers());
         }
     }
 

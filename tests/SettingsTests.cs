@@ -49,6 +49,25 @@ public class SettingsTests
         }
     }
 
+    // An empty Settings.cf reads as no preferences, and a corrupt static channel leaves the scan going.
+    [Fact]
+    public void EmptySettingsAndABrokenStaticChannelStillStart()
+    {
+        using (TV tv = new TV())
+        {
+            File.WriteAllText(tv.Settings + "Settings.cf", "");
+            tv.Start();
+            Assert.Contains("\"Volume\": 100", tv.SettingsFile);
+        }
+        using (TV tv = new TV())
+        {
+            File.WriteAllText(tv.Settings + "Static/Static.tv", "{");
+            tv.Channel("Alpha", 0, "a.mkv:2023");
+            tv.Start();
+            Assert.Equal("Alpha", tv.Playing());
+        }
+    }
+
     [Fact]
     public void AMetFileLoadsIntoItsMetric()
     {

@@ -118,7 +118,6 @@ namespace UnityEngine
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
 		public static bool fullScreen { get; set; }
-		public static Resolution currentResolution => fullScreen ? new Resolution { width = width, height = height } : resolutions[0];
 		public static Resolution[] resolutions => new[] { new Resolution { width = 1920, height = 1080 } };
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{

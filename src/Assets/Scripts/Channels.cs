@@ -158,7 +158,7 @@ public class Channels : MonoBehaviour
 
         StaticFallbackChannel = LoadFromTvFile(fallbackFolder + "/Static.tv");
         
-        UnityEngine.Debug.Log("StaticFallbackChannel: " + StaticFallbackChannel.Name);
+        UnityEngine.Debug.Log("StaticFallbackChannel: " + StaticFallbackChannel?.Name);
     }
 
     private void LoadChannelNames(){
@@ -349,7 +349,11 @@ public class Channels : MonoBehaviour
             AppendChannelInfo(stringBuilder, channel);
         }
 
-        File.WriteAllText(FileBrowser.SaveFilePanel("Save Numbered Channel List", Paths.Settings, "channels", "txt"), stringBuilder.ToString());
+        string path = FileBrowser.SaveFilePanel("Save Numbered Channel List", Paths.Settings, "channels", "txt");
+        if(path == ""){
+            return;
+        }
+        File.WriteAllText(path, stringBuilder.ToString());
     }
 
     public void ExportListFile(){
@@ -362,7 +366,11 @@ public class Channels : MonoBehaviour
             }
         }
 
-        File.WriteAllText(FileBrowser.SaveFilePanel("Save Channel List", Paths.Settings, "channels", "txt"), stringBuilder.ToString());
+        string path = FileBrowser.SaveFilePanel("Save Channel List", Paths.Settings, "channels", "txt");
+        if(path == ""){
+            return;
+        }
+        File.WriteAllText(path, stringBuilder.ToString());
     }
 
     public void ExportSizes(){
@@ -373,6 +381,9 @@ public class Channels : MonoBehaviour
 
         var stringBuilder = new StringBuilder();
         string savePath = FileBrowser.SaveFilePanel("Save Channel List", Paths.Settings, "channel sizes", "csv");
+        if(savePath == ""){
+            yield break;
+        }
         foreach (var channel in NumberedChannels)
         {
             if(channel != null && channel.Playable){
@@ -415,7 +426,11 @@ public class Channels : MonoBehaviour
     }
 
     public void ImportNumberedListFile(){       
-        var lines = File.ReadAllLines(FileBrowser.OpenFilePanel("Save Channel List", "", "txt", false)[0]);
+        var paths = FileBrowser.OpenFilePanel("Save Channel List", "", "txt", false);
+        if(paths.Length == 0){
+            return;
+        }
+        var lines = File.ReadAllLines(paths[0]);
         var dict = new Dictionary<string, int>();
         foreach (var line in lines)
         {
@@ -441,7 +456,11 @@ public class Channels : MonoBehaviour
     }
 
     IEnumerator ImportListFileCOR(){
-        var lines = File.ReadAllLines(FileBrowser.OpenFilePanel("Import Channel List", "", "txt", false)[0]);
+        var paths = FileBrowser.OpenFilePanel("Import Channel List", "", "txt", false);
+        if(paths.Length == 0){
+            yield break;
+        }
+        var lines = File.ReadAllLines(paths[0]);
         var dict = new Dictionary<string, int>();
 
         for (int i = 0; i < lines.Length; i++)
@@ -645,6 +664,9 @@ public class Channels : MonoBehaviour
 
     IEnumerator DeepTestImportCOR(){
         string[] hugeTextFilePath = FileBrowser.OpenFilePanel("Open file", "", "*.*", false);
+        if(hugeTextFilePath.Length == 0){
+            yield break;
+        }
 
         List<string> lines = new List<string>();
         lines.AddRange(File.ReadAllLines(hugeTextFilePath[0]));
@@ -708,7 +730,7 @@ public class Channels : MonoBehaviour
     void UnNumberChannels(List<Channel> channels){
         foreach (var channel in channels)
         {            
-            if(channel != null && channel.Number < NumberedChannels.Count && NumberedChannels[channel.Number] == channel){
+            if(channel != null && channel.Number >= 0 && channel.Number < NumberedChannels.Count && NumberedChannels[channel.Number] == channel){
                 UnityEngine.Debug.Log("Unnumbered: " + name);
                 NumberedChannels[channel.Number] = null;
             }

@@ -104,7 +104,11 @@ public class Exporter : MonoBehaviour
 
                 Debug.Log("Entry " + (i + 1) + "/" + channel.playlist.Count + " " + newChannel.playlist[i].WindowsPath);
 
-                tryCopy(abspath, savepath);
+                if (!tryCopy(abspath, savepath))
+                {
+                    Debug.LogError(savepath + " is a different file, not copied over; the entry keeps " + abspath);
+                    newChannel.playlist[i].Path = abspath;
+                }
 
                 yield return new WaitForSeconds(0.1f);
             }

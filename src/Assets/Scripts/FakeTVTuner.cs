@@ -111,7 +111,7 @@ public class FakeTVTuner : MonoBehaviour
     {
         if (audio == null)
             return;
-        var channelVolume = currentChannel != null ? currentChannel.VolumePercent : 1;
+        var channelVolume = currentChannel != null ? currentChannel.VolumePercent : 100;
         var clamp = Mathf.Clamp(volume * channelVolume * 0.01f, 0, 300);
         if (mute)
             clamp = 0;
@@ -175,7 +175,7 @@ public class FakeTVTuner : MonoBehaviour
     {
         currentChannel = channel;
 
-        var entry = channels.StaticFallbackChannel.CurrentEntry;
+        var entry = channels.StaticFallbackChannel?.CurrentEntry;
 
         if (channel != null && channel.Playable && channel.TotalLength > 0)
         {

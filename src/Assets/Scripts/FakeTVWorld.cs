@@ -22,6 +22,11 @@ public class FakeTVWorld : MonoBehaviour
         SwitchCamera.OnCameraSettingsChanged += OnCameraSettingsChanged;
     }
 
+    void OnDestroy()
+    {
+        SwitchCamera.OnCameraSettingsChanged -= OnCameraSettingsChanged;
+    }
+
     void OnCameraSettingsChanged()
     {
         if (enabled)

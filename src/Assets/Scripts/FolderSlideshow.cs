@@ -17,6 +17,8 @@ public class FolderSlideshow : MonoBehaviour {
     }
 
     void Update(){
+        if(images.Count == 0)
+            return;
         int targetImage = (int)(Time.realtimeSinceStartup / switchTime) % images.Count;
 
         render.material.mainTexture = images[targetImage];

@@ -39,10 +39,10 @@ public class Fullscreen : MonoBehaviour
 
         ProcessInput();
 
-        if (Screen.currentResolution.height != cachedHeight || Screen.currentResolution.width != cachedWidth)
+        if (Screen.height != cachedHeight || Screen.width != cachedWidth)
         {
-            cachedHeight = Screen.currentResolution.height;
-            cachedWidth = Screen.currentResolution.width;
+            cachedHeight = Screen.height;
+            cachedWidth = Screen.width;
             Events.FireResizeEvent();
         }
     }

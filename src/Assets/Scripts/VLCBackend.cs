@@ -163,7 +163,7 @@ public class VLCBackend : VideoBackend
         if (i == audioTrack)
             return;
         audioTrack = i;
-        audioTrackApplied = false;
+        audioTrackApplied = i < 0; // -1 keeps the media's default, as Play does
         ApplyTracks();
     }
 
@@ -182,7 +182,7 @@ public class VLCBackend : VideoBackend
         if (i == subtitleTrack)
             return;
         subtitleTrack = i;
-        subtitleTrackApplied = false;
+        subtitleTrackApplied = i < 0;
         ApplyTracks();
     }
 

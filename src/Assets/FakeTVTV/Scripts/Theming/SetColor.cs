@@ -56,7 +56,7 @@ public class SetColor : MonoBehaviour
     void ColorImage()
     {
         Image image = GetComponent<Image>();
-        if (string.IsNullOrEmpty(ColorName))
+        if (image != null && string.IsNullOrEmpty(ColorName))
         {
             image.color = Color.cyan;//DEBUG COLOR
             return;
