@@ -24,10 +24,10 @@ public class FakeTVSettings : MonoBehaviour
 	// Change the path to the channels root based on FileBrowser
 	public static void UpdateChannelRoot()
     {
-		string[] folders = FileBrowser.OpenFolderPanel( "Locate Channels Folder", ChannelsRoot, false);
-		if (folders.Length == 0)
+		string folder = FileBrowser.OpenFolder("Locate Channels Folder", ChannelsRoot);
+		if (folder == null)
 			return;
-		ChannelsRoot = folders[0] + "\\";
+		ChannelsRoot = folder + "\\";
 		PlayerPrefs.SetString("ChannelsRoot", ChannelsRoot);
 		PlayerPrefs.Save();
     }
