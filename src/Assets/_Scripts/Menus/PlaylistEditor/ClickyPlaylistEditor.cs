@@ -59,7 +59,7 @@ public class ClickyPlaylistEditor : MultiSelectableClickyList<PlaylistEntryWrapp
 		int index = target.Target != null ? Data.IndexOf(target.Target) : Data.Count;
 		index -= Data.GetRange(0, index).FindAll(moving.Contains).Count; // rows above the target move out
 		Data.RemoveAll(moving.Contains);
-		Data.InsertRange(Mathf.Min(index, Data.Count), moving);
+		Data.InsertRange(index, moving);
 		Regenerate();
 	}
 }
