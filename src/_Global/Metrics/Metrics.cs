@@ -261,7 +261,7 @@ public class Metrics : MonoBehaviour
         string json = Serializer.ReadTextFile(path);
         string type = Serializer.GetStringType(json);
 
-        BaseMetric prefab = GetPrefabByTapeName(type);
+        BaseMetric prefab = GetPrefabByTypeName(type);
 
         if (prefab != null)
         {
@@ -274,7 +274,7 @@ public class Metrics : MonoBehaviour
         }
     }
 
-    BaseMetric GetPrefabByTapeName(string type)
+    BaseMetric GetPrefabByTypeName(string type)
     {
         foreach (BaseMetric metric in Prefabs)
         {
