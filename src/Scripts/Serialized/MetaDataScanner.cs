@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class MetaDataScanner : MonoBehaviour
 {
-    //This component is a one-shot data scanner intended to pull information unavailable from libvfc/VideoBackend
+    //This component is a one-shot data scanner intended to pull information unavailable from libvlc/VideoBackend
     //It works independently of the TV and creates its own players.
 
     //Steps to scan data for a given playlist:

@@ -140,7 +140,7 @@ public class Tags : MonoBehaviour
         }
     }
 
-    //Select a new tag and save to PrefManager
+    //Select a new tag and save to PPrefs
     public void SelectTag(string tag, bool showMessage = true)
     {
         currentTag = tag;
