@@ -142,9 +142,9 @@ public class ChannelNumberEditor : MonoBehaviour {
 	}
 
 	TVGuideChannelWrapper GetFirstSelected(){
-		TVGuideChannelWrapper num = clickyNumberedChannelsList.GetSelected();
-		if(num != null)
-			return num;
+		TVGuideChannelWrapper numbered = clickyNumberedChannelsList.GetSelected();
+		if(numbered != null)
+			return numbered;
 
 		TVGuideChannelWrapper uns = clickyUnlistedChannelsList.GetSelected();
 		return uns;

@@ -167,9 +167,9 @@ public class OverlayInterface : MonoBehaviour {
 
 		if(RW.Input.GetButtonDown("audioTrack")){
 			int audioTrack = tuner.currentChannel.AudioTrack + 1;
-			int startTTrack = 1;
+			int startTrack = 1;
 			if(audioTrack >= tuner.player.GetAudioTracksCount()){
-				audioTrack = startTTrack;
+				audioTrack = startTrack;
 			}
 			string message = tuner.SetAudioTrack(audioTrack, true);
 			ShowMessage(message);

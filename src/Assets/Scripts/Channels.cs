@@ -624,10 +624,10 @@ public class Channels : MonoBehaviour
     }
 
     private void GroupScrambledChannels(int minimumNumber){
-        StartCoroutine(GroupScambledChannelsCOR(minimumNumber));
+        StartCoroutine(GroupScrambledChannelsCOR(minimumNumber));
     }
 
-    IEnumerator GroupScambledChannelsCOR(int minimumNumber){
+    IEnumerator GroupScrambledChannelsCOR(int minimumNumber){
         int number = minimumNumber;
         for (int i = 0; i < AllScannedChannels.Count; i++)
         {

@@ -135,18 +135,18 @@ public class Exporter : MonoBehaviour
 
     static bool AreFilenamesUnique(Channel channel)
     {
-        var dconvert = new Dictionary<int, int>();
+        var hashes = new Dictionary<int, int>();
 
         for (int i = 0; i < channel.playlist.Count; i++)
         {
             var hash = channel.playlist[i].FileName.GetHashCode();
 
-            if (dconvert.ContainsKey(hash))
+            if (hashes.ContainsKey(hash))
             {
                 return false; // no longer unique
             }
 
-            dconvert.Add(hash, hash);
+            hashes.Add(hash, hash);
         }
 
         return true; // unique filenames!

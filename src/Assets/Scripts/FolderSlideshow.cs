@@ -25,16 +25,16 @@ public class FolderSlideshow : MonoBehaviour {
     }
 
     List<Texture> LoadImagesFromPath(string path){
-        List<Texture> split = new List<Texture>();
+        List<Texture> textures = new List<Texture>();
 
         foreach (var file in Directory.EnumerateFiles(path, "*.*", SearchOption.AllDirectories)) {
             if(file.EndsWith("jpg") || file.EndsWith("png")){
                 Texture2D texture = new Texture2D(2, 2);
                 texture.LoadImage(File.ReadAllBytes(file));
-                split.Add(texture);
+                textures.Add(texture);
             }
         };
 
-        return split;
+        return textures;
     }
 }

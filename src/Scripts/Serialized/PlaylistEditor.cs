@@ -109,13 +109,13 @@ public class PlaylistEditor : MonoBehaviour
             string[] extensions = Paths.Extensions[0].Extensions;
             List<string> paths = new List<string>();
             paths.AddRange(FileBrowser.GetFilesOfTypes(searchDirectory, extensions));
-            List<string> newlist = paths.OrderByAlphaNumeric(T => T).ToList();
+            List<string> newlist = paths.OrderByAlphaNumeric(file => file).ToList();
 
             int mismatchCount = 0;
             for (int i = 0; i < newlist.Count; i++)
             {
-                string T = newlist[i];
-                string fileA = Path.GetFileName(T.Replace('\\', '/'));
+                string file = newlist[i];
+                string fileA = Path.GetFileName(file.Replace('\\', '/'));
                 string fileB = GetEntry(i)?.FileName;
                 if (fileA == fileB)
                 {
@@ -667,23 +667,23 @@ public class PlaylistEditor : MonoBehaviour
             return null;
         }
 
-        Button newbody = GameObject.Instantiate(buttonPrefab, buttonList.Content);
-        newbody.enabled = action != null;
-        var text = newbody.GetComponentInChildren<TextMeshProUGUI>();
+        Button button = GameObject.Instantiate(buttonPrefab, buttonList.Content);
+        button.enabled = action != null;
+        var text = button.GetComponentInChildren<TextMeshProUGUI>();
         text.text = name;
         text.color = Theme.GetColor(textcolorstring);
-        newbody.onClick.AddListener(delegate { action(); });
-        newbody.GetComponent<RWButtonHotkey>().ControlName = controlName;
-        return newbody;
+        button.onClick.AddListener(delegate { action(); });
+        button.GetComponent<RWButtonHotkey>().ControlName = controlName;
+        return button;
     }
 
     private TMP_InputField AddInputField(string name)
     {
-        var newbody = GameObject.Instantiate(fieldPrefab, buttonList.Content);
-        var text = newbody.GetComponentInChildren<TextMeshProUGUI>();
+        var field = GameObject.Instantiate(fieldPrefab, buttonList.Content);
+        var text = field.GetComponentInChildren<TextMeshProUGUI>();
         text.text = name;
         text.color = Theme.GetColor(textcolorstring);
-        var inputfield = newbody.GetComponentInChildren<TMP_InputField>();
+        var inputfield = field.GetComponentInChildren<TMP_InputField>();
         return inputfield;
     }
 

@@ -79,10 +79,10 @@ public class PreferencesEditor : MonoBehaviour
 
     private Button AddButton(string name, Action action)
     {
-        Button newbody = GameObject.Instantiate(buttonPrefab, buttonList.Content);
-        newbody.enabled = action != null;
-        newbody.GetComponentInChildren<TextMeshProUGUI>().text = name;
-        newbody.onClick.AddListener(delegate { action(); });
-        return newbody;
+        Button button = GameObject.Instantiate(buttonPrefab, buttonList.Content);
+        button.enabled = action != null;
+        button.GetComponentInChildren<TextMeshProUGUI>().text = name;
+        button.onClick.AddListener(delegate { action(); });
+        return button;
     }
 }

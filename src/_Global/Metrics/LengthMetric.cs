@@ -40,15 +40,15 @@ public class LengthMetric : BaseMetric
             return Output;
         }
 
-        long worth = 0,
+        long total = 0,
             elapsed = 0,
             remaining = 0;
 
         if (WholeChannel)
         {
-            worth = channel.TotalLength;
+            total = channel.TotalLength;
             elapsed = channel.TimeWithinLoop;
-            remaining = worth - elapsed;
+            remaining = total - elapsed;
         } else
         {
             PlaylistEntry current = channel.CurrentEntry;
@@ -58,21 +58,21 @@ public class LengthMetric : BaseMetric
                 return Output;
             }
 
-            worth = current.Length;
+            total = current.Length;
             elapsed = time;
-            remaining = worth - elapsed;
+            remaining = total - elapsed;
         }
         
 
         if (ProgressBar)
         {
-            Output = FormatProgressBar(worth, elapsed, Format, Seperator[0]);
+            Output = FormatProgressBar(total, elapsed, Format, Seperator[0]);
         } else if (UseTwoTypes)
         {
-            Output = FormatInfo(worth, elapsed, remaining, Type) + Seperator + FormatInfo(worth, elapsed, remaining, Type2);
+            Output = FormatInfo(total, elapsed, remaining, Type) + Seperator + FormatInfo(total, elapsed, remaining, Type2);
         } else
         {
-            Output = FormatInfo(worth, elapsed, remaining, Type);
+            Output = FormatInfo(total, elapsed, remaining, Type);
         }
 
         return Output;

@@ -90,11 +90,11 @@ public class PathEditor : MonoBehaviour
     {
         string newPath = FileBrowser.OpenFolder("Locate Root Folder", path.PathField.text);
         //check for null in case user cancels.
-        string sync = "/";
+        string endCharacter = "/";
 
         if (newPath != null)
         {
-            path.PathField.text = newPath.Replace('\\', '/') + sync;
+            path.PathField.text = newPath.Replace('\\', '/') + endCharacter;
         }
         return path.PathField.text;
     }
