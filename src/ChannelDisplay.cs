@@ -106,9 +106,8 @@ public class ChannelDisplay : MonoBehaviour {
 
 	public int GetChildNumber(){
 		Transform parent = transform.parent;
-		Transform thunt = transform;
 		for(int i = 0; i < parent.childCount; i++){
-			if(parent.GetChild(i) == thunt)
+			if(parent.GetChild(i) == transform)
 				return i;
 		}
 

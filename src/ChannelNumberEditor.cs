@@ -146,7 +146,6 @@ public class ChannelNumberEditor : MonoBehaviour {
 		if(numbered != null)
 			return numbered;
 
-		TVGuideChannelWrapper uns = clickyUnlistedChannelsList.GetSelected();
-		return uns;
+		return clickyUnlistedChannelsList.GetSelected();
 	}
 }

@@ -52,8 +52,6 @@ public class Channels : MonoBehaviour
         LoadChannelNames();
         LoadStaticFallback();
 
-        var currentlyPlayingPath = PPrefs.GetString("CurrentChannelPath", null);
-
         SortChannels();
     }
 
@@ -392,7 +390,7 @@ public class Channels : MonoBehaviour
                 long wholeGB = size / GB;
                 
                 if(wholeGB == 0){
-                    float fractionalGB = (float)size / 1000000000f;
+                    float fractionalGB = (float)size / GB;
                     string s = channel.Number + ", \"" + channel.Name + "\", " + fractionalGB;
                     stringBuilder.AppendLine(s);
                     UnityEngine.Debug.Log(s);

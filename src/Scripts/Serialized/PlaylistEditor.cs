@@ -180,7 +180,6 @@ public class PlaylistEditor : MonoBehaviour
 
         AddButton("Rename", () => {
             PushToChannel();
-            string oldName = channel.Name;
             bool success = channel.Rename();
 
             if (success)
@@ -379,12 +378,10 @@ public class PlaylistEditor : MonoBehaviour
                     }
                     else
                     {
-                        string replacement = replacementFullPath;
-
                         Debug.Log("entry.Path: " + entry.Path);
-                        Debug.Log("Replacement Full Path: " + replacement);
+                        Debug.Log("Replacement Full Path: " + replacementFullPath);
 
-                        PathFix pathFix = new PathFix(entry.Path, replacement);
+                        PathFix pathFix = new PathFix(entry.Path, replacementFullPath);
 
                         channel.ApplyPathFix(pathFix);
                     }
@@ -683,8 +680,7 @@ public class PlaylistEditor : MonoBehaviour
         var text = field.GetComponentInChildren<TextMeshProUGUI>();
         text.text = name;
         text.color = Theme.GetColor(textcolorstring);
-        var inputfield = field.GetComponentInChildren<TMP_InputField>();
-        return inputfield;
+        return field.GetComponentInChildren<TMP_InputField>();
     }
 
     private ScrambleCodesButton AddScrambleCodesButton()

@@ -83,7 +83,7 @@ public class LengthMetric : BaseMetric
         StringBuilder sb = new StringBuilder(barFormat);
 
         int width = sb.Length;
-        int progress = (int)((double)elapsed / (double)total * width);
+        int progress = (int)((double)elapsed / total * width);
         progress = Mathf.Clamp(progress, 0, sb.Length - 1);
 
         sb[progress] = '|';

@@ -48,7 +48,7 @@ public class SizeOnDiskMetric : BaseMetric
         else if (UseFloatSize && floatSize < FloatSizeThreshold)
         {
             //user wants a decimal number and its below its threshold
-            float f = ((float)sizeInBytes / (float)SizeDivisor);
+            float f = (float)sizeInBytes / SizeDivisor;
             sb.Append(f.ToString(FloatSizeFormat));
             sb.Append(SizeSuffix);
         }

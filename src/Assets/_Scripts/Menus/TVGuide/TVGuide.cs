@@ -97,7 +97,7 @@ public class TVGuide : SelectableClickyList<TVGuideChannelWrapper, TVGuideEntry>
 
 		if (idx > 0 && idx < Data.Count)
 		{
-			TVGuideChannelWrapper next = Data[(lastTargetTouched.DefaultNumber + distance)];
+			TVGuideChannelWrapper next = Data[idx];
 			ScrollToNumber(next.GetNumber());
 
 			if (instaswitch)
