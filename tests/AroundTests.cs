@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS.md "Around" (19-28): window, mouse, on-screen log, debug keys, theme, status.json, channel lists, 3D room and the rest.
+// The window, mouse, on-screen log, debug keys, theme, status.json, channel lists, 3D room and the rest.
 public class AroundTests
 {
     static Channel Saved(string tvFile) => Channels.LoadFromTvFile(tvFile);

@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// Job 10: the channel file keys (new, open, save, import, lengths, scan, open outside, export).
+// The channel file keys (new, open, save, import, lengths, scan, open outside, export).
 public class ChannelFileTests
 {
     static TV Alpha(params string[] entries)

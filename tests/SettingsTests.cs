@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 4: Settings.cf preferences, a relocated settings folder, .met files.
+// Settings.cf preferences, a relocated settings folder, .met files.
 public class SettingsTests
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// Jobs 11 and 12: the tag keys on the playing channel, and the metric keys and kinds on the overlay.
+// The tag keys on the playing channel, and the metric keys and kinds on the overlay.
 public class TagsAndMetricsTests
 {
     static TV Alpha()

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Watching (JOBS.md 1-9): keys pressed on the overlay, checked in the tuner, the .tv files and Settings.cf.
+// Watching: keys pressed on the overlay, checked in the tuner, the .tv files and Settings.cf.
 public class WatchingTests
 {
     static void Set(string tvFile, string json)
