@@ -78,8 +78,8 @@ public class ChannelNumberEditor : MonoBehaviour {
 		AddButton("Unlist", () => {
 			IEnumerable<Channel> sel = clickyNumberedChannelsList
 				.GetMultiSelected()
-				.Where((sele) => { return true; })
-				.Select((sele) => { return sele.Channel; });
+				.Where((wrapper) => { return true; })
+				.Select((wrapper) => { return wrapper.Channel; });
 
 			FindObjectOfType<Channels>().UnlistChannels(sel.ToList());
 
@@ -90,8 +90,8 @@ public class ChannelNumberEditor : MonoBehaviour {
 		AddButton("Relist", () => {
 			IEnumerable<Channel> sel = clickyUnlistedChannelsList
 				.GetMultiSelected()
-				.Where((sele) => { return true; })
-				.Select((sele) => { return sele.Channel; });
+				.Where((wrapper) => { return true; })
+				.Select((wrapper) => { return wrapper.Channel; });
 			FindObjectOfType<Channels>().ListChannels(sel.ToList());
 
 			clickyNumberedChannelsList.Generate();

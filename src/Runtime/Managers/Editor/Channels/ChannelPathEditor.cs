@@ -30,21 +30,21 @@ public class ChannelPathEditor : MonoBehaviour
         List<string> paths = Paths.ChannelFolders;
         for (int i = 0; i < paths.Count; i++)
         {
-            ChannelPathEditorField PathField;
+            ChannelPathEditorField field;
             if (i >= channelPathFields.Count)
             {
-                PathField = AddPath();
-                channelPathFields.Add(PathField);
+                field = AddPath();
+                channelPathFields.Add(field);
             }
             else
             {
-                PathField = channelPathFields[i];
+                field = channelPathFields[i];
             }
-            PathField.Init(paths[i],
-                () => { EditField(PathField); },
-                () => { AbsoluteRootedField(PathField); },
-                () => { DeepShallowField(PathField); },
-                () => { XField(PathField); });
+            field.Init(paths[i],
+                () => { EditField(field); },
+                () => { AbsoluteRootedField(field); },
+                () => { DeepShallowField(field); },
+                () => { XField(field); });
         }
         if (newRootButton == null)
         {
@@ -56,9 +56,9 @@ public class ChannelPathEditor : MonoBehaviour
     public void Push()
     {
         List<string> paths = new List<string>();
-        foreach (ChannelPathEditorField PathField in channelPathFields)
+        foreach (ChannelPathEditorField field in channelPathFields)
         {
-            paths.Add(PathField.PathField.text);
+            paths.Add(field.PathField.text);
         }
         Paths.ReplaceChannelFolders(paths);
     }
